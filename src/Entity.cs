@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Entity : MonoBehaviour {
 
-   public enum EntityType { NONE, WALL, ROTATOR, RING, SPIKES, BREAKABLE_BLOCK, TRIANGLE, SPLITTER, TELEPORT1, TELEPORT2, TELEPORT3, BUTTON };
+   public enum EntityType { NONE, WALL, ROTATOR, RING, PLAYER, SPIKES, BREAKABLE_BLOCK, TRIANGLE, SPLITTER, TELEPORT1, TELEPORT2, TELEPORT3, BUTTON };
 
    public EntityType Type;
 

@@ -25,6 +25,7 @@ public class GlobalData
     public static readonly float BALL_DEFAULT_SPEED = 1.1f;
     public static readonly float BALL_SLOW_SPEED = 0.8f;
     public static readonly int MAX_ACTIVE_BALLS = 2;
+    public static readonly int EDITOR_BALL = 4;
     public static readonly int MAX_DEATHS_BEFORE_SLOWDOWN = 4;
     public static readonly int NUMBER_OF_TAGS = 8;
     public static readonly int NUM_STARS = 5;

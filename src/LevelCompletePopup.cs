@@ -84,7 +84,7 @@ public class LevelCompletePopup : Menu
         background.Depth = backgroundDepth;
 
         // Make shine.
-        GUIQuad shine;
+        GameObject shine;
         shine = popup.AddChild(childQuadPrefab, (Texture2D)Resources.Load("Textures/Menu/shine"), 18f, new Vector3(-0.9f, 0.9f, 0.5f));
         shine.renderer.material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, 0.375f));
 

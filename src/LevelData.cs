@@ -23,6 +23,8 @@ public class LevelData
         get { return particlePrefabs; }
     }
 
+    public enum Texture { BALL = 14, BALL_WITH_LINE, UP_ARROW };
+
     private static Material[] materials = new Material[17];
     public static Material[] Materials
     {

@@ -90,7 +90,7 @@ public class LevelTemplatePopup : Menu
                 currentLevel = horiIter + numHorizontal * vertIter;
                 GUIQuads.Add(tempLevelQuad = (GUIQuad)((GameObject)Instantiate(quadPrefab)).transform.GetComponent<GUIQuad>());
                 tempLevelQuad.transform.localScale = new Vector3(3, 2.3f, 1);
-                GUIItem.AddRectangleButton(horiSides, vertSides, tempLevelQuad.gameObject, 3, 2.3f);
+                GUIItem.AddRectangleButton(horiSides, vertSides, tempLevelQuad.gameObject, 3, 2.3f, 0, 3);
                 // Columns are spread evenly across horiWidth; rows are spaced by vertHeight, which
                 // would divide by zero with only one row.
                 tempLevelQuad.Init(parent, "thumbnail", GameManager.Instance.ThumbnailSystem.GetThumbnail(LevelData.TemplateTextAssets[currentLevel].text, false, false), SetPositionMiddle((1f - horiWidth) * 0.5f + ((numHorizontal > 1) ? (horiWidth) / (numHorizontal - 1f) : 0) * horiIter, vertOffset + vertHeight / (float)(numVertical - 1) * vertIter, tempLevelQuad.transform.localScale.x, tempLevelQuad.transform.localScale.y, tempLevelQuad));

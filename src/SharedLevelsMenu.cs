@@ -242,7 +242,7 @@ public class SharedLevelsMenu : Menu {
                         tempLevelQuad.transform.localScale = new Vector3(3f, 2.3f, 1f);
                         GUIItem.AddRectangleButton(horiSides, vertSides,
                                                    tempLevelQuad.gameObject, 3f, 2.3f, 0, 3);
-                        tempLevelQuad.Init(parent, "thumbnail", null,
+                        tempLevelQuad.Init(parent, "thumbnail", (Texture2D)null,
                                            SetPositionMiddle(
                                                (1f - horiWidth) * 0.5f + (numHorizontal > 1 ? horiWidth / (numHorizontal - 1) : 0) * horiIter,
                                                vertOffset + vertHeight/(numVertical - 1) * vertIter,

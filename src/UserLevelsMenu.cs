@@ -198,6 +198,7 @@ public class UserLevelsMenu : Menu
 	{
 		info = new DirectoryInfo(Application.persistentDataPath + "/Levels/");
 		fileInfo = info.GetFiles();
+		System.Array.Sort(fileInfo, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 		if (fileInfo.Length == 0)
 			numLevels = 1;
 		else

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The start: builds the scene the game expects, runs its frames and takes a user's commands.
+/// </summary>
+public class Player
+{
+	public static readonly string Help = "commands: click X Y | click NAME [N] | hold SECONDS [X Y | NAME [N]] | key KEY | type TEXT | wait SECONDS | screen | quit";
+
+	TextWriter output;
+
+	public Player(TextWriter _output)
+	{
+		output = _output;
+	}
+
+	// Creates the scene's objects as the game's scene holds them, then wakes them in that order.
+	public static void BuildScene()
+	{
+		Engine.Reset();
+		Engine.BeginScene();
+
+		GameObject camera = new GameObject("Main Camera");
+		camera.AddComponent<Camera>().orthographic = true;
+
+		GameObject gameManager = new GameObject("GameManager");
+		gameManager.AddComponent<GameManager>();
+		gameManager.AddComponent<TimerSystem>();
+		gameManager.AddComponent<InputSystem>();
+		gameManager.AddComponent<LevelSystem>();
+		gameManager.AddComponent<ThumbnailSystem>();
+		gameManager.AddComponent<ObjectPoolSystem>();
+		gameManager.AddComponent<ParticlePoolSystem>();
+		gameManager.AddComponent<InAppPurchaseSystem>();
+		gameManager.AddComponent<AdvertSystem>();
+		gameManager.AddComponent<FacebookSystem>();
+		new GameObject("Database").AddComponent<Database>();
+		new GameObject("AudioManager").AddComponent<AudioManager>();
+		new GameObject("LevelEditorManager").AddComponent<LevelEditorManager>();
+		new GameObject("MenuManager").AddComponent<MenuManager>();
+
+		Engine.EndScene();
+	}
+
+	// Runs one command line; false when the user quits.
+	public bool Execute(string line)
+	{
+		string[] words = line.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+			return true;
+
+		switch (words[0].ToLowerInvariant())
+		{
+			case "click":
+				Press(Target(words, 1));
+				Engine.Step();
+				Release();
+				break;
+			case "hold":
+				Press(Target(words, 2));
+				Engine.Run(Number(words[1]));
+				Release();
+				break;
+			case "key":
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+				Engine.Run(0.1f);
+				break;
+			case "type":
+				Input.Type(line.Trim().Substring(4).Trim().Replace("\\n", "\n").Replace("\\b", "\b"));
+				Engine.Step();
+				break;
+			case "wait":
+				Engine.Run(Number(words[1]));
+				break;
+			case "screen":
+				PrintScreen();
+				break;
+			case "quit":
+				return false;
+			default:
+				output.WriteLine(Help);
+				break;
+		}
+		return !Engine.QuitRequested;
+	}
+
+	void Press(Vector3 position)
+	{
+		Input.SetMousePosition(position);
+		Input.SetMouseButton(0, true);
+		Engine.Step();
+	}
+
+	void Release()
+	{
+		Input.SetMouseButton(0, false);
+		// Gives the release and the screen change it starts time to show.
+		Engine.Run(1f);
+	}
+
+	// A screen point "X Y" or a visible object "NAME [N]" from words[start] on; none keeps the mouse where it is.
+	Vector3 Target(string[] words, int start)
+	{
+		if (words.Length <= start)
+			return Input.mousePosition;
+
+		float x, y;
+		if (words.Length > start + 1 && float.TryParse(words[start], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+			&& float.TryParse(words[start + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+			return new Vector3(x, y, 0);
+
+		int index = words.Length > start + 1 ? int.Parse(words[start + 1]) : 0;
+		foreach (Visible item in VisibleObjects())
+		{
+			if (item.Object.name == words[start] && index-- == 0)
+				return item.Center;
+		}
+		output.WriteLine("nothing visible named " + words[start]);
+		return Input.mousePosition;
+	}
+
+	static float Number(string word)
+	{
+		return float.Parse(word, CultureInfo.InvariantCulture);
+	}
+
+	public class Visible
+	{
+		public GameObject Object;
+		public Vector3 Center;
+		public Vector3 Size;
+		public string Content;
+	}
+
+	// The objects a camera would draw: active, with an enabled renderer, inside the screen, nearest first.
+	public static List<Visible> VisibleObjects()
+	{
+		List<Visible> list = new List<Visible>();
+		Camera camera = Camera.main;
+		foreach (GameObject obj in Engine.SceneObjects)
+		{
+			if (!obj.activeInHierarchy)
+				continue;
+			Renderer renderer = obj.renderer;
+			TextMesh text = obj.GetComponent<TextMesh>();
+			if ((renderer == null || !renderer.enabled) && text == null)
+				continue;
+
+			Vector3 center = camera.WorldToScreenPoint(obj.transform.position);
+			Vector3 corner = camera.WorldToScreenPoint(obj.transform.position + obj.transform.lossyScale * GlobalData.INGAME_TILE_SIZE.x * 0.5f);
+			Vector3 size = new Vector3(Mathf.Abs(corner.x - center.x) * 2, Mathf.Abs(corner.y - center.y) * 2, 0);
+			if (center.x + size.x * 0.5f < 0 || center.x - size.x * 0.5f > Screen.width || center.y + size.y * 0.5f < 0 || center.y - size.y * 0.5f > Screen.height)
+				continue;
+
+			string content;
+			if (text != null)
+				content = "\"" + text.text + "\"";
+			else if (renderer.sharedMaterial != null && renderer.sharedMaterial.mainTexture != null)
+				content = renderer.sharedMaterial.mainTexture.name;
+			else
+				content = renderer.sharedMaterial != null ? renderer.sharedMaterial.name : string.Empty;
+			list.Add(new Visible { Object = obj, Center = center, Size = size, Content = content });
+		}
+		list.Sort((a, b) => a.Object.transform.position.z.CompareTo(b.Object.transform.position.z));
+		return list;
+	}
+
+	void PrintScreen()
+	{
+		output.WriteLine("screen " + Screen.width + "x" + Screen.height + ":");
+		foreach (Visible item in VisibleObjects())
+		{
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} [{1:0},{2:0} {3:0}x{4:0}] {5}",
+				item.Object.name, item.Center.x, item.Center.y, item.Size.x, item.Size.y, item.Content));
+		}
+	}
+}

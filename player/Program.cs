@@ -1,0 +1,27 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+	// Starts the level server stand-in and the game, then runs the user's commands from standard input.
+	public static int Main(string[] args)
+	{
+		LevelServer.LevelServer server = new LevelServer.LevelServer(Environment.GetEnvironmentVariable("LEVEL_SERVER_DATA") ?? "serverdata");
+		server.Start(0);
+		Environment.SetEnvironmentVariable("LEVEL_SERVER", "127.0.0.1:" + server.Port);
+
+		Debug.Logged += Console.WriteLine;
+		Console.WriteLine(Player.Help);
+		Player.BuildScene();
+		Engine.Run(1f);
+
+		Player player = new Player(Console.Out);
+		string line;
+		while ((line = Console.ReadLine()) != null && player.Execute(line))
+		{
+		}
+		server.Stop();
+		return 0;
+	}
+}

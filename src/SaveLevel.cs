@@ -1,0 +1,26 @@
+using UnityEngine;
+using System.IO;
+
+/// <summary>
+/// Writes the player's saved levels in the files LoadLevel reads.
+/// </summary>
+public static class SaveLevel
+{
+	public static void SaveLevelToFolder(int index)
+	{
+		File.WriteAllText(Application.persistentDataPath + "/Levels/" + LoadLevel.GetID(index.ToString()) + ".txt", LevelData.ConvertLevelToTextAsset(LevelData.FloorObjectsLayer, LevelData.LevelObjectsLayer, LevelData.LevelObjectsRotation));
+	}
+	
+	/// <summary>
+	/// Keeps the published code already stored for the slot.
+	/// </summary>
+	public static void SaveLevelInfoToFolder(int index, string name)
+	{
+		SavePublishedLevelInfoToFolder(index, name, LoadLevel.GetLevelID(index));
+	}
+	
+	public static void SavePublishedLevelInfoToFolder(int index, string name, string code)
+	{
+		File.WriteAllText(Application.persistentDataPath + "/LevelInfo/" + LoadLevel.GetID(index.ToString()) + ".txt", name + "\n" + code);
+	}
+}

@@ -1,0 +1,5 @@
+// Stand-in for Unity's NotRenamedAttribute: a marker with no effect here.
+namespace UnityEngine
+{
+	public class NotRenamedAttribute : System.Attribute { }
+}

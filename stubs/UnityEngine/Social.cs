@@ -1,0 +1,39 @@
+// Stand-in for Unity's Social API: sign-in is not rebuilt, so every request answers false.
+using System;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine
+{
+	public static class Social
+	{
+		static ILocalUser user = new LocalUser();
+
+		public static ILocalUser localUser { get { return user; } }
+
+		public static void ReportScore(long score, string board, Action<bool> callback) { callback(false); }
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
+
+		class LocalUser : ILocalUser
+		{
+			public string userName { get { return string.Empty; } }
+			public string id { get { return string.Empty; } }
+			public bool underage { get { return false; } }
+			public void Authenticate(Action<bool> callback) { callback(false); }
+		}
+	}
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface IUserProfile
+	{
+		string userName { get; }
+		string id { get; }
+	}
+
+	public interface ILocalUser : IUserProfile
+	{
+		bool underage { get; }
+		void Authenticate(Action<bool> callback);
+	}
+}

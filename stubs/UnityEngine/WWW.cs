@@ -1,0 +1,50 @@
+// Stand-in for Unity's WWW: a real HTTP request on a background task; LEVEL_SERVER maps the host levels.example.
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class WWW
+	{
+		static HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+
+		volatile bool done;
+		string body = string.Empty;
+		string message;
+
+		public WWW(string url) : this(url, null) { }
+
+		public WWW(string url, WWWForm form)
+		{
+			Uri uri = new Uri(url);
+			string server = Environment.GetEnvironmentVariable("LEVEL_SERVER");
+			if (uri.Host == "levels.example" && !string.IsNullOrEmpty(server))
+				uri = new Uri(uri.Scheme + "://" + server + uri.PathAndQuery);
+			HttpContent content = form == null ? null : new FormUrlEncodedContent(form.fields);
+			Task.Run(() => Send(uri, content));
+		}
+
+		async Task Send(Uri uri, HttpContent content)
+		{
+			try
+			{
+				using (HttpResponseMessage response = content == null ? await client.GetAsync(uri) : await client.PostAsync(uri, content))
+				{
+					body = await response.Content.ReadAsStringAsync();
+					if (!response.IsSuccessStatusCode)
+						message = (int)response.StatusCode + " " + response.ReasonPhrase;
+				}
+			}
+			catch (Exception e)
+			{
+				message = e.Message;
+			}
+			done = true;
+		}
+
+		public bool isDone { get { return done; } }
+		public string text { get { return body; } }
+		public string error { get { return message; } }
+	}
+}

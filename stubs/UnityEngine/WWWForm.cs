@@ -1,0 +1,20 @@
+// Stand-in for Unity's WWWForm: collects the fields that WWW posts form-encoded.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class WWWForm
+	{
+		internal List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+
+		public void AddField(string fieldName, string value)
+		{
+			fields.Add(new KeyValuePair<string, string>(fieldName, value));
+		}
+
+		public void AddField(string fieldName, int i)
+		{
+			AddField(fieldName, i.ToString());
+		}
+	}
+}
