@@ -13,15 +13,6 @@ namespace UnityEngine
 		// Halves go to the even number, as in Unity.
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 
-		public static float Clamp01(float value)
-		{
-			if (value < 0f)
-				return 0f;
-			if (value > 1f)
-				return 1f;
-			return value;
-		}
-
 		public static float MoveTowardsAngle(float current, float target, float maxDelta)
 		{
 			float delta = target - current;

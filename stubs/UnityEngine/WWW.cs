@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW: a real HTTP request on a background task; LEVEL_SERVER maps the host levels.example.
+// Stand-in for Unity's WWW: a real HTTP POST on a background task; LEVEL_SERVER maps the host levels.example.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -13,15 +13,13 @@ namespace UnityEngine
 		string body = string.Empty;
 		string message;
 
-		public WWW(string url) : this(url, null) { }
-
 		public WWW(string url, WWWForm form)
 		{
 			Uri uri = new Uri(url);
 			string server = Environment.GetEnvironmentVariable("LEVEL_SERVER");
 			if (uri.Host == "levels.example" && !string.IsNullOrEmpty(server))
 				uri = new Uri(uri.Scheme + "://" + server + uri.PathAndQuery);
-			HttpContent content = form == null ? null : new FormUrlEncodedContent(form.fields);
+			HttpContent content = new FormUrlEncodedContent(form.fields);
 			Task.Run(() => Send(uri, content));
 		}
 
@@ -29,7 +27,7 @@ namespace UnityEngine
 		{
 			try
 			{
-				using (HttpResponseMessage response = content == null ? await client.GetAsync(uri) : await client.PostAsync(uri, content))
+				using (HttpResponseMessage response = await client.PostAsync(uri, content))
 				{
 					body = await response.Content.ReadAsStringAsync();
 					if (!response.IsSuccessStatusCode)
