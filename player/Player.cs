@@ -24,8 +24,11 @@ public class Player
 		Engine.Reset();
 		Engine.BeginScene();
 
+		// The scene's camera is set up as the game sets it everywhere: orthographic, size 2.5, at z -10.
 		GameObject camera = new GameObject("Main Camera");
+		camera.transform.position = new Vector3(0, 0, -10);
 		camera.AddComponent<Camera>().orthographic = true;
+		camera.GetComponent<Camera>().orthographicSize = 2.5f;
 
 		GameObject gameManager = new GameObject("GameManager");
 		gameManager.AddComponent<GameManager>();
@@ -169,6 +172,24 @@ public class Player
 		return list;
 	}
 
+	// The sounds playing now (muted ones too), in creation order.
+	public static List<AudioSource> PlayingSounds()
+	{
+		return Engine.Components<AudioSource>().FindAll(source => source.isPlaying);
+	}
+
+	// The particle emitters on active objects that hold live particles: their screen position and particle count.
+	public static List<Visible> Particles()
+	{
+		List<Visible> list = new List<Visible>();
+		foreach (ParticleEmitter emitter in Engine.Components<ParticleEmitter>())
+		{
+			if (emitter.gameObject.activeInHierarchy && emitter.particleCount > 0)
+				list.Add(new Visible { Object = emitter.gameObject, Center = Camera.main.WorldToScreenPoint(emitter.transform.position), Content = emitter.particleCount.ToString() });
+		}
+		return list;
+	}
+
 	void PrintScreen()
 	{
 		output.WriteLine("screen " + Screen.width + "x" + Screen.height + ":");
@@ -176,6 +197,13 @@ public class Player
 		{
 			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} [{1:0},{2:0} {3:0}x{4:0}] {5}",
 				item.Object.name, item.Center.x, item.Center.y, item.Size.x, item.Size.y, item.Content));
+		}
+		foreach (AudioSource source in PlayingSounds())
+			output.WriteLine("  sound " + source.clip.name + (source.mute ? " (muted)" : string.Empty));
+		foreach (Visible item in Particles())
+		{
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  particles {0} [{1:0},{2:0}] {3}",
+				item.Object.name, item.Center.x, item.Center.y, item.Content));
 		}
 	}
 }
