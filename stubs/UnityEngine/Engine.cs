@@ -32,6 +32,21 @@ namespace UnityEngine
 			}
 		}
 
+		// The live scene objects' components of a type, in creation order (the start lists sounds and particles with it).
+		public static List<T> Components<T>() where T : Component
+		{
+			List<T> list = new List<T>();
+			foreach (GameObject go in SceneObjects)
+			{
+				foreach (Component c in go.components)
+				{
+					if (c is T && !c.destroyed)
+						list.Add((T)c);
+				}
+			}
+			return list;
+		}
+
 		// A fresh start: no objects, time 0, no input, no cached resources, PlayerPrefs read again. No game code runs.
 		public static void Reset()
 		{
@@ -124,11 +139,9 @@ namespace UnityEngine
 				Time.inFixedUpdate = false;
 			}
 
-			for (int i = 0; i < count; i++)
+			// As in Unity, a script enabled during this pass gets its first Update next frame.
+			foreach (MonoBehaviour m in behaviours.GetRange(0, count).FindAll(Updates))
 			{
-				MonoBehaviour m = behaviours[i];
-				if (!Updates(m))
-					continue;
 				if (!m.started)
 					Start(m);
 				if (Updates(m))

@@ -1,26 +1,42 @@
-// Stand-in for Unity's (legacy) ParticleEmitter: simulates nothing, counts the particles it has emitted.
+// Stand-in for Unity's (legacy) ParticleEmitter: simulates no motion, counts the live particles; each lives 3 s (Unity's default energy).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public class ParticleEmitter : Component
 	{
+		const float Energy = 3f;
 		public bool enabled = true;
 		public bool emit = true;
 		public float minEmission = 50f;
 		public float maxEmission = 50f;
-		[System.NonSerialized] float emitted;
+		// The particles emitted at once, as {age, count}.
+		[System.NonSerialized] List<float[]> bursts = new List<float[]>();
 
-		// Particles emitted since the last ClearParticles.
-		public int particleCount { get { return (int)emitted; } }
+		// Particles alive: emitted less than 3 s ago and since the last ClearParticles.
+		public int particleCount
+		{
+			get
+			{
+				float count = 0f;
+				foreach (float[] burst in bursts)
+					count += burst[1];
+				return (int)count;
+			}
+		}
 
-		public void Emit() { emitted += (int)((minEmission + maxEmission) * 0.5f); }
-		public void Emit(int count) { emitted += count; }
-		public void ClearParticles() { emitted = 0f; }
+		public void Emit() { Emit((int)((minEmission + maxEmission) * 0.5f)); }
+		public void Emit(int count) { bursts.Add(new float[] { 0f, count }); }
+		public void ClearParticles() { bursts.Clear(); }
 
-		// Called by Engine each frame: emission runs while emitting on an enabled, active emitter.
+		// Called by Engine each frame: particles age and die; emission runs while emitting on an enabled, active emitter.
 		internal void Tick(float deltaTime)
 		{
+			foreach (float[] burst in bursts)
+				burst[0] += deltaTime;
+			bursts.RemoveAll(burst => burst[0] >= Energy);
 			if (emit && enabled && gameObject.activeInHierarchy)
-				emitted += (minEmission + maxEmission) * 0.5f * deltaTime;
+				bursts.Add(new float[] { 0f, (minEmission + maxEmission) * 0.5f * deltaTime });
 		}
 	}
 }
