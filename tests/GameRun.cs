@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -29,9 +30,41 @@ public class GameRun
 		DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "gamedata-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("UNITY_DATA_PATH", DataPath);
 		Current = this;
+		ResetGameStatics();
 		Player.BuildScene();
 		Engine.Run(1f);
 		player = new Player(output);
+	}
+
+	// The game's static fields as the first run found them, before any boot: a run restores them, as a new process starts
+	// with them (otherwise it boots on the last run's loaded levels, pools and progress). Arrays and lists come back as copies.
+	static Dictionary<FieldInfo, object> statics;
+
+	static void ResetGameStatics()
+	{
+		if (statics == null)
+		{
+			statics = new Dictionary<FieldInfo, object>();
+			foreach (Type type in typeof(GameManager).Assembly.GetTypes().Where(type => !type.ContainsGenericParameters))
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsLiteral && !field.IsInitOnly)
+						statics[field] = Copy(field.GetValue(null));
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> entry in statics)
+			entry.Key.SetValue(null, Copy(entry.Value));
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array)
+			return ((Array)value).Clone();
+		if (value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+			return Activator.CreateInstance(value.GetType(), value);
+		return value;
 	}
 
 	static GameRun Current;
@@ -57,5 +90,31 @@ public class GameRun
 	public string Printed()
 	{
 		return output.ToString();
+	}
+
+	// The screen point of the first visible object of that name.
+	public Vector3 Where(string name)
+	{
+		return Visible().First(item => item.Object.name == name).Center;
+	}
+
+	// Puts the mouse at a screen point with the button held or not, then lets the game run: a press, a drag or a release.
+	public void Mouse(Vector3 position, bool held, float seconds)
+	{
+		Input.SetMousePosition(position);
+		Input.SetMouseButton(0, held);
+		Engine.Run(seconds);
+	}
+
+	// The clips playing now, " (muted)" added to the muted ones.
+	public List<string> Sounds()
+	{
+		return Player.PlayingSounds().Select(source => source.clip.name + (source.mute ? " (muted)" : string.Empty)).ToList();
+	}
+
+	// The names of the objects whose particles are alive.
+	public List<string> Particles()
+	{
+		return Player.Particles().Select(item => item.Object.name).ToList();
 	}
 }
