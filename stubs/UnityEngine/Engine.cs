@@ -124,11 +124,9 @@ namespace UnityEngine
 				Time.inFixedUpdate = false;
 			}
 
-			for (int i = 0; i < count; i++)
+			// As in Unity, a script enabled during this pass gets its first Update next frame.
+			foreach (MonoBehaviour m in behaviours.GetRange(0, count).FindAll(Updates))
 			{
-				MonoBehaviour m = behaviours[i];
-				if (!Updates(m))
-					continue;
 				if (!m.started)
 					Start(m);
 				if (Updates(m))
