@@ -24,8 +24,11 @@ public class Player
 		Engine.Reset();
 		Engine.BeginScene();
 
+		// The scene's camera is set up as the game sets it everywhere: orthographic, size 2.5, at z -10.
 		GameObject camera = new GameObject("Main Camera");
+		camera.transform.position = new Vector3(0, 0, -10);
 		camera.AddComponent<Camera>().orthographic = true;
+		camera.GetComponent<Camera>().orthographicSize = 2.5f;
 
 		GameObject gameManager = new GameObject("GameManager");
 		gameManager.AddComponent<GameManager>();
