@@ -87,6 +87,13 @@ public class GameRun
 		return Visible().Any(item => item.Object.name == name);
 	}
 
+	// Lets the game run, frame by frame, until the condition holds or the seconds are up.
+	public void RunUntil(Func<bool> condition, float seconds)
+	{
+		for (float start = Time.realtimeSinceStartup; !condition() && Time.realtimeSinceStartup - start < seconds; )
+			Engine.Step();
+	}
+
 	public string Printed()
 	{
 		return output.ToString();
