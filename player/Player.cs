@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class Player
 {
-	public static readonly string Help = "commands: click X Y | click NAME [N] | hold SECONDS [X Y | NAME [N]] | key KEY | type TEXT | wait SECONDS | screen | quit";
+	public static readonly string Help = "commands: click X Y | click NAME [N] | hold SECONDS [X Y | NAME [N]] | drag X Y X2 Y2 | key KEY | type TEXT | wait SECONDS | screen | quit";
 
 	TextWriter output;
 
@@ -24,8 +24,11 @@ public class Player
 		Engine.Reset();
 		Engine.BeginScene();
 
+		// The scene's camera is set up as the game sets it everywhere: orthographic, size 2.5, at z -10.
 		GameObject camera = new GameObject("Main Camera");
+		camera.transform.position = new Vector3(0, 0, -10);
 		camera.AddComponent<Camera>().orthographic = true;
+		camera.GetComponent<Camera>().orthographicSize = 2.5f;
 
 		GameObject gameManager = new GameObject("GameManager");
 		gameManager.AddComponent<GameManager>();
@@ -63,6 +66,17 @@ public class Player
 			case "hold":
 				Press(Target(words, 2));
 				Engine.Run(Number(words[1]));
+				Release();
+				break;
+			case "drag":
+				Press(new Vector3(Number(words[1]), Number(words[2]), 0));
+				// Moves the held pointer to the end point over a few frames, as a finger does.
+				Vector3 from = Input.mousePosition, to = new Vector3(Number(words[3]), Number(words[4]), 0);
+				for (int step = 1; step <= 10; step++)
+				{
+					Input.SetMousePosition(from + (to - from) * (step / 10f));
+					Engine.Step();
+				}
 				Release();
 				break;
 			case "key":
