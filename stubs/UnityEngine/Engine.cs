@@ -124,10 +124,14 @@ namespace UnityEngine
 				Time.inFixedUpdate = false;
 			}
 
+			// As in Unity, a behaviour enabled during this pass (a popup opened by a click) gets its first Update next frame.
+			bool[] updating = new bool[count];
+			for (int i = 0; i < count; i++)
+				updating[i] = Updates(behaviours[i]);
 			for (int i = 0; i < count; i++)
 			{
 				MonoBehaviour m = behaviours[i];
-				if (!Updates(m))
+				if (!updating[i] || !Updates(m))
 					continue;
 				if (!m.started)
 					Start(m);
