@@ -29,6 +29,8 @@ public class GameRun
 		DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "gamedata-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("UNITY_DATA_PATH", DataPath);
 		Current = this;
+		// A new process has no resources loaded yet; LevelData checks this one to load them and build its pools.
+		LevelData.FloorPrefabs[0] = null;
 		Player.BuildScene();
 		Engine.Run(1f);
 		player = new Player(output);
