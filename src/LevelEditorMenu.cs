@@ -2745,7 +2745,10 @@ public class LevelEditorMenu : Menu
 		else 
 		{
 			this.splitterObject.UpdateToggle(false);
-			this.splitterObject.Touchable = true;
+			if (LevelEditor.EditorUnlocked)
+			{
+				this.splitterObject.Touchable = true;
+			}
 			this.splitterObject.SetAlpha(1.0f);
 		}
 		
