@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		static HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
-		volatile bool done;
+		Task request;
 		string body = string.Empty;
 		string message;
 
@@ -20,7 +20,7 @@ namespace UnityEngine
 			if (uri.Host == "levels.example" && !string.IsNullOrEmpty(server))
 				uri = new Uri(uri.Scheme + "://" + server + uri.PathAndQuery);
 			HttpContent content = new FormUrlEncodedContent(form.fields);
-			Task.Run(() => Send(uri, content));
+			request = Task.Run(() => Send(uri, content));
 		}
 
 		async Task Send(Uri uri, HttpContent content)
@@ -38,10 +38,10 @@ namespace UnityEngine
 			{
 				message = e.Message;
 			}
-			done = true;
 		}
 
-		public bool isDone { get { return done; } }
+		// Frames are simulated and take no real time, so the answer is awaited when first asked for: the game sees it on the next frame, always.
+		public bool isDone { get { request.Wait(); return true; } }
 		public string text { get { return body; } }
 		public string error { get { return message; } }
 	}
