@@ -113,13 +113,16 @@ public class Player
 			&& float.TryParse(words[start + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
 			return new Vector3(x, y, 0);
 
-		int index = words.Length > start + 1 ? int.Parse(words[start + 1]) : 0;
+		// A name may hold spaces ("Best Rated"); a number after it is N.
+		int index = 0;
+		int end = words.Length > start + 1 && int.TryParse(words[words.Length - 1], out index) ? words.Length - 1 : words.Length;
+		string name = string.Join(" ", words, start, end - start);
 		foreach (Visible item in VisibleObjects())
 		{
-			if (item.Object.name == words[start] && index-- == 0)
+			if (item.Object.name == name && index-- == 0)
 				return item.Center;
 		}
-		output.WriteLine("nothing visible named " + words[start]);
+		output.WriteLine("nothing visible named " + name);
 		return Input.mousePosition;
 	}
 

@@ -4,12 +4,16 @@ using UnityEngine;
 
 public static class Program
 {
-	// Starts the level server stand-in and the game, then runs the user's commands from standard input.
+	// Starts the level server stand-in (unless LEVEL_SERVER names one already running) and the game, then runs the user's commands from standard input.
 	public static int Main(string[] args)
 	{
-		LevelServer.LevelServer server = new LevelServer.LevelServer(Environment.GetEnvironmentVariable("LEVEL_SERVER_DATA") ?? "serverdata");
-		server.Start(0);
-		Environment.SetEnvironmentVariable("LEVEL_SERVER", "127.0.0.1:" + server.Port);
+		LevelServer.LevelServer server = null;
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("LEVEL_SERVER")))
+		{
+			server = new LevelServer.LevelServer(Environment.GetEnvironmentVariable("LEVEL_SERVER_DATA") ?? "serverdata");
+			server.Start(0);
+			Environment.SetEnvironmentVariable("LEVEL_SERVER", "127.0.0.1:" + server.Port);
+		}
 
 		Debug.Logged += Console.WriteLine;
 		Console.WriteLine(Player.Help);
@@ -21,7 +25,8 @@ public static class Program
 		while ((line = Console.ReadLine()) != null && player.Execute(line))
 		{
 		}
-		server.Stop();
+		if (server != null)
+			server.Stop();
 		return 0;
 	}
 }

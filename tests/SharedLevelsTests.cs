@@ -98,7 +98,7 @@ public class SharedLevelsTests
 		Assert.True(Lists(game, "Listed"), "Newest");
 		game.Do("click Popular");
 		Assert.True(Lists(game, "Listed"), "Popular");
-		game.Do(At(game.Visible().First(v => v.Object.name == "Best Rated").Center));
+		game.Do("click Best Rated");
 		Assert.True(Lists(game, "Listed"), "Best Rated");
 		game.Do("click Codes", "type " + code + "\\n", "wait 1");
 		Assert.Equal("Listed", Text(game, "LevelName"));
@@ -134,8 +134,10 @@ public class SharedLevelsTests
 		Assert.Equal("Enter your name:", Text(game, "ENTER_NAME"));
 		game.Do("type Sven\\n", "wait 1");
 		Assert.Equal("Rate this level:", Text(game, "RATE"));
-		Vector3 stars = game.Visible().First(v => v.Object.name == "GREY_STARS").Center;
-		game.Do("click " + (int)(stars.x + 200) + " " + (int)stars.y, "click TagFun(Clone)", "click TagPuzzle(Clone)", "click CONTINUE", "wait 1");
+		float right = game.Visible().Where(v => v.Object.name.EndsWith("_STARS")).Max(v => v.Center.x + v.Size.x / 2);
+		game.Do(At(new Vector3(right - 10, game.Visible().First(v => v.Object.name == "GREY_STARS").Center.y, 0)), "click CONTINUE");
+		Assert.Equal("Rate this level:", Text(game, "RATE"));
+		game.Do("click TagFun(Clone)", "click TagPuzzle(Clone)", "click CONTINUE", "wait 1");
 
 		Assert.Equal("SharedLevelsMenu", MenuManager.Instance.CurrentMenuName);
 		Assert.Equal("Sven", HandleData.UserName);
@@ -213,5 +215,65 @@ public class SharedLevelsTests
 		Assert.Equal("User or level was not found", Text(game, "ERROR"));
 		game.Do("click ERROR_BUTTON", "click Codes", "type \\b\\b\\b\\bNobody\\n", "wait 1");
 		Assert.Equal("User or level was not found", Text(game, "ERROR"));
+	}
+
+	[Theory]
+	[InlineData("Alma", "0")]
+	[InlineData("Bert", "1")]
+	public void OwnOrRatedLevelReturnsToListWithoutRating(string player, string downloads)
+	{
+		GameRun game = Start(player);
+		string code = Publish("Alma", "Known");
+		Post("rate_level", "user_id", "Bert", "level_id", code, "rating", "4", "tag1", "0", "tag2", "-1");
+
+		game.Do("click Splash", "wait 1", "click Shared", "wait 1", "click playIcon", "wait 2", "click 480 320", "wait 2");
+
+		Assert.Null(Text(game, "RATE"));
+		Assert.Equal("SharedLevelsMenu", MenuManager.Instance.CurrentMenuName);
+		Assert.Equal(downloads, Post("load_level_info", "level_id", code).Split('\n')[0]);
+	}
+
+	[Fact]
+	public void TakenNameIsRefused()
+	{
+		GameRun game = Start(string.Empty);
+		Publish("Carla", "Hers");
+
+		game.Do("click Splash", "wait 1", "click Shared", "wait 1", "click playIcon", "wait 2", "click 480 320", "wait 2", "type Carla\\n", "wait 1");
+
+		Assert.Equal("Already exists!", Text(game, "EXISTS"));
+		Assert.Null(Text(game, "RATE"));
+		Assert.Equal(string.Empty, HandleData.UserName);
+	}
+
+	[Fact]
+	public void FullPageOfLevelsOpensTheNextPage()
+	{
+		GameRun game = Start(string.Empty);
+		for (int i = 0; i < 11; i++)
+			Publish("Dora", "Paged" + i);
+
+		game.Do("click Splash", "wait 1", "click Shared", "wait 1");
+		Assert.Equal("Paged10", Text(game, "LevelName"));
+		game.Do("click arrowRight", "wait 1");
+
+		Assert.Equal("Paged0", Text(game, "LevelName"));
+		Assert.True(game.Shows("arrowLeft"));
+	}
+
+	[Fact]
+	public void RepublishingReusesTheFreedCode()
+	{
+		GameRun game = Start("Egon");
+		string code = Publish("Egon", "Freed");
+		Post("delete_level", "user_id", "Egon", "level_id", code);
+		HandleData.OpenIDs.Add(code);
+		File.WriteAllText(Path.Combine(game.DataPath, "Levels", "0000.txt"), Level());
+		File.WriteAllText(Path.Combine(game.DataPath, "LevelInfo", "0000.txt"), "Again\n");
+
+		game.Do("click Splash", "wait 1", "click Create", "wait 1", "click Level0", "wait 2", "click testPublish", "wait 1", "click 480 320", "wait 2", "click PUBLISH", "wait 1");
+
+		Assert.Equal(code, Text(game, "PUBLISH_CODE"));
+		Assert.Empty(HandleData.OpenIDs);
 	}
 }
