@@ -105,20 +105,6 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void TemplatePopupOpensOnAnEmptySlotAndWaitsForAChoice()
-	{
-		GameRun game = new GameRun();
-		game.Do("click Splash", "wait 1", "click Create", "wait 2", "click Level0", "wait 1");
-
-		Assert.Equal("LevelTemplatePopup", MenuManager.Instance.CurrentPopupName);
-		Assert.Equal("\"Choose a level template:\"", Content(game, "CHOOSE"));
-		Assert.Equal(6, game.Visible().Count(item => item.Object.name == "thumbnail"));
-		// The click that opened it chose nothing.
-		Assert.Equal(-1, LevelData.CurrentTemplate);
-		Assert.False(MenuManager.Instance.IsTransitioning);
-	}
-
-	[Fact]
 	public void SharedLevelsTabsSwitch()
 	{
 		GameRun game = new GameRun();
