@@ -22,8 +22,17 @@ public static class Program
 
 		Player player = new Player(Console.Out);
 		string line;
-		while ((line = Console.ReadLine()) != null && player.Execute(line))
+		bool running = true;
+		while (running && (line = Console.ReadLine()) != null)
 		{
+			try
+			{
+				running = player.Execute(line);
+			}
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+			{
+				Console.WriteLine(Player.Help);
+			}
 		}
 		if (server != null)
 			server.Stop();
