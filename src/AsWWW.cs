@@ -32,28 +32,10 @@ public class AsWWW {
 	}
 	
 	public IEnumerator loadData(Action<string, int> success, Action<string> fail, int index) {
-		bridge.load();
-		while(!bridge.isDone) {
-			yield return null;
-		}
-		
-		if(bridge.error == null) {
-			success(bridge.text, index);
-		}else {
-			fail(bridge.error);
-		}
+		return loadData(text => success(text, index), fail);
 	}
 	
 	public IEnumerator loadData(Action<string, UserLevelData> success, Action<string> fail, UserLevelData data) {
-		bridge.load();
-		while(!bridge.isDone) {
-			yield return null;
-		}
-		
-		if(bridge.error == null) {
-			success(bridge.text, data);
-		}else {
-			fail(bridge.error);
-		}
+		return loadData(text => success(text, data), fail);
 	}
 }
