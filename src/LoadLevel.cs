@@ -55,12 +55,12 @@ public static class LoadLevel
 		return false;
 	}
 	
-	private static string LevelPath(int index)
+	public static string LevelPath(int index)
 	{
 		return Application.persistentDataPath + "/Levels/" + GetID(index.ToString()) + ".txt";
 	}
 	
-	private static string InfoPath(int index)
+	public static string InfoPath(int index)
 	{
 		return Application.persistentDataPath + "/LevelInfo/" + GetID(index.ToString()) + ".txt";
 	}

@@ -1,4 +1,3 @@
-using UnityEngine;
 using System.IO;
 
 /// <summary>
@@ -8,7 +7,7 @@ public static class SaveLevel
 {
 	public static void SaveLevelToFolder(int index)
 	{
-		File.WriteAllText(Application.persistentDataPath + "/Levels/" + LoadLevel.GetID(index.ToString()) + ".txt", LevelData.ConvertLevelToTextAsset(LevelData.FloorObjectsLayer, LevelData.LevelObjectsLayer, LevelData.LevelObjectsRotation));
+		File.WriteAllText(LoadLevel.LevelPath(index), LevelData.ConvertLevelToTextAsset(LevelData.FloorObjectsLayer, LevelData.LevelObjectsLayer, LevelData.LevelObjectsRotation));
 	}
 	
 	/// <summary>
@@ -21,6 +20,6 @@ public static class SaveLevel
 	
 	public static void SavePublishedLevelInfoToFolder(int index, string name, string code)
 	{
-		File.WriteAllText(Application.persistentDataPath + "/LevelInfo/" + LoadLevel.GetID(index.ToString()) + ".txt", name + "\n" + code);
+		File.WriteAllText(LoadLevel.InfoPath(index), name + "\n" + code);
 	}
 }
