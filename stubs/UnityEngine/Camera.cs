@@ -32,12 +32,5 @@ namespace UnityEngine
 			return new Vector3((p.x - c.x) / (orthographicSize * aspect) * Screen.width * 0.5f + Screen.width * 0.5f,
 				(p.y - c.y) / orthographicSize * Screen.height * 0.5f + Screen.height * 0.5f, p.z - c.z);
 		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 p)
-		{
-			Vector3 c = transform.position;
-			return new Vector3((p.x - Screen.width * 0.5f) / (Screen.width * 0.5f) * orthographicSize * aspect + c.x,
-				(p.y - Screen.height * 0.5f) / (Screen.height * 0.5f) * orthographicSize + c.y, p.z + c.z);
-		}
 	}
 }

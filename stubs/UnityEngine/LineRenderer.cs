@@ -1,4 +1,4 @@
-// Stand-in for Unity's LineRenderer: keeps its vertices, widths and colours; bounds cover the line in world space.
+// Stand-in for Unity's LineRenderer: keeps its vertices and widths; bounds cover the line in world space.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,8 +8,6 @@ namespace UnityEngine
 		public List<Vector3> positions = new List<Vector3>();
 		public float startWidth = 1f;
 		public float endWidth = 1f;
-		public Color startColor = Color.white;
-		public Color endColor = Color.white;
 
 		public void SetVertexCount(int count)
 		{
@@ -25,12 +23,6 @@ namespace UnityEngine
 		{
 			startWidth = start;
 			endWidth = end;
-		}
-
-		public void SetColors(Color start, Color end)
-		{
-			startColor = start;
-			endColor = end;
 		}
 
 		// The box around the line's strip: each segment widened across itself, as seen along z.

@@ -6,10 +6,10 @@ namespace UnityEngine
 	public class ParticleEmitter : Component
 	{
 		const float Energy = 3f;
+		// Unity's default minEmission and maxEmission: particles a burst gives, and per second while emitting.
+		const float Emission = 50f;
 		public bool enabled = true;
 		public bool emit = true;
-		public float minEmission = 50f;
-		public float maxEmission = 50f;
 		// The particles emitted at once, as {age, count}.
 		[System.NonSerialized] List<float[]> bursts = new List<float[]>();
 
@@ -25,8 +25,7 @@ namespace UnityEngine
 			}
 		}
 
-		public void Emit() { Emit((int)((minEmission + maxEmission) * 0.5f)); }
-		public void Emit(int count) { bursts.Add(new float[] { 0f, count }); }
+		public void Emit() { bursts.Add(new float[] { 0f, Emission }); }
 		public void ClearParticles() { bursts.Clear(); }
 
 		// Called by Engine each frame: particles age and die; emission runs while emitting on an enabled, active emitter.
@@ -36,7 +35,7 @@ namespace UnityEngine
 				burst[0] += deltaTime;
 			bursts.RemoveAll(burst => burst[0] >= Energy);
 			if (emit && enabled && gameObject.activeInHierarchy)
-				bursts.Add(new float[] { 0f, (minEmission + maxEmission) * 0.5f * deltaTime });
+				bursts.Add(new float[] { 0f, Emission * deltaTime });
 		}
 	}
 }

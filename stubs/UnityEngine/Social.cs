@@ -25,14 +25,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface IUserProfile
+	public interface ILocalUser
 	{
 		string userName { get; }
 		string id { get; }
-	}
-
-	public interface ILocalUser : IUserProfile
-	{
 		bool underage { get; }
 		void Authenticate(Action<bool> callback);
 	}

@@ -8,6 +8,5 @@ namespace UnityEngine
 		public TextAnchor anchor;
 		public TextAlignment alignment;
 		public float lineSpacing = 1f;
-		public float characterSize = 1f;
 	}
 }

@@ -1,10 +1,9 @@
-// Stand-in for Unity's Texture2D: a pixel buffer for SetPixel(s)/GetPixel(s); nothing is uploaded.
+// Stand-in for Unity's Texture2D: a pixel buffer for SetPixel(s)/GetPixels; nothing is uploaded.
 namespace UnityEngine
 {
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
-		public TextureFormat format;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 
@@ -12,7 +11,6 @@ namespace UnityEngine
 		{
 			w = width;
 			h = height;
-			this.format = format;
 			name = string.Empty;
 		}
 
@@ -35,8 +33,6 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public Color GetPixel(int x, int y) { return Pixels[Clamp(y, h) * w + Clamp(x, w)]; }
-
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x >= 0 && y >= 0 && x < w && y < h)
@@ -44,8 +40,6 @@ namespace UnityEngine
 		}
 
 		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-
-		public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors); }
 
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
@@ -56,10 +50,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-		static int Clamp(int v, int size) { return v < 0 ? 0 : v >= size ? size - 1 : v; }
 	}
 }
