@@ -17,12 +17,7 @@ namespace UnityEngine
 			get
 			{
 				WWW www = waitFor as WWW;
-				if (www != null)
-					return www.isDone;
-				Coroutine other = waitFor as Coroutine;
-				if (other != null)
-					return other.done;
-				return true;
+				return www == null || www.isDone;
 			}
 		}
 
