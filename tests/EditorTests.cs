@@ -35,11 +35,6 @@ public class EditorTests
 		File.WriteAllText(Path.Combine(dataPath, "LevelInfo", id + ".txt"), name + "\n");
 	}
 
-	static string NewDataPath()
-	{
-		return Path.Combine(Path.GetTempPath(), "gamedata-" + System.Guid.NewGuid().ToString("N"));
-	}
-
 	// The screen point of a grid cell's centre (row, column) under the game's camera.
 	static string Cell(int row, int column)
 	{
@@ -127,7 +122,7 @@ public class EditorTests
 	[Fact]
 	public void SavedLevelReopensInTheEditorAndSavesItsChange()
 	{
-		string dataPath = NewDataPath();
+		string dataPath = GameRun.NewDataPath();
 		WriteLevel(dataPath, "0000", "Field");
 		GameRun game = new GameRun(dataPath);
 		game.Do("click Splash", "click Create", "click Level0", "wait 2");
@@ -147,7 +142,7 @@ public class EditorTests
 	[Fact]
 	public void DeletingALevelAsksFirstThenRemovesItsFiles()
 	{
-		string dataPath = NewDataPath();
+		string dataPath = GameRun.NewDataPath();
 		WriteLevel(dataPath, "0000", "Field");
 		GameRun game = new GameRun(dataPath);
 		game.Do("click Splash", "click Create", "click deleteIcon");
@@ -219,7 +214,7 @@ public class EditorTests
 	[Fact]
 	public void LevelInSlotTenIsListedOnTheLastPage()
 	{
-		string dataPath = NewDataPath();
+		string dataPath = GameRun.NewDataPath();
 		WriteLevel(dataPath, "0002", "Two");
 		WriteLevel(dataPath, "0010", "Ten");
 		GameRun game = new GameRun(dataPath);

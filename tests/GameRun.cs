@@ -27,7 +27,7 @@ public class GameRun
 			Environment.SetEnvironmentVariable("LEVEL_SERVER", "127.0.0.1:" + server.Port);
 			Debug.Logged += message => Current?.Log.Add(message);
 		}
-		DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "gamedata-" + Guid.NewGuid().ToString("N"));
+		DataPath = dataPath ?? NewDataPath();
 		Environment.SetEnvironmentVariable("UNITY_DATA_PATH", DataPath);
 		Current = this;
 		ResetGameStatics();
@@ -69,6 +69,12 @@ public class GameRun
 
 	static GameRun Current;
 	public string DataPath;
+
+	// A save folder of its own, not yet made.
+	public static string NewDataPath()
+	{
+		return Path.Combine(Path.GetTempPath(), "gamedata-" + Guid.NewGuid().ToString("N"));
+	}
 
 	// Runs the start's commands, one a line.
 	public void Do(params string[] commands)
