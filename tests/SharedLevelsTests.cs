@@ -8,16 +8,12 @@ using Xunit;
 
 public class SharedLevelsTests
 {
-	// A started game whose player goes by this name ("" for none); the game's static data outlives a scene, so it is set here.
+	// A started game whose player goes by this name ("" for none).
 	static GameRun Start(string user)
 	{
 		GameRun game = new GameRun();
 		HandleData.UserName = user;
 		Database.Instance.UserID = user;
-		HandleData.OpenIDs.Clear();
-		HandleData.DeletedDownloads = 0;
-		HandleData.CurrentDownloads = 0;
-		HandleData.TotalDownloads = 0;
 		return game;
 	}
 
