@@ -112,7 +112,7 @@ namespace UnityEngine
 			}
 		}
 
-		// One frame of 1/60 s: Start, FixedUpdate steps due, Update, coroutines, LateUpdate, then the pending Destroys.
+		// One frame of 1/60 s: Start, FixedUpdate steps due, Update, coroutines, then the pending Destroys.
 		public static void Step()
 		{
 			frame++;
@@ -160,12 +160,6 @@ namespace UnityEngine
 					c.Advance();
 			}
 			coroutines.RemoveAll(c => c.done);
-
-			for (int i = 0; i < count; i++)
-			{
-				if (Updates(behaviours[i]) && behaviours[i].started)
-					Call(behaviours[i], "LateUpdate");
-			}
 
 			while (pendingDestroy.Count > 0)
 			{
