@@ -325,9 +325,7 @@ namespace UnityEngine
 				return;
 			try
 			{
-				IEnumerator routine = method.Invoke(m, null) as IEnumerator;
-				if (routine != null)
-					StartCoroutine(m, routine);
+				method.Invoke(m, null);
 			}
 			catch (TargetInvocationException e)
 			{
