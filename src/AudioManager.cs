@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Holds every clip in Resources/Sounds as a Sound, keyed by clip name, each with its own
-/// AudioSource. Clips named Music* are music and loop; all others are sound effects.
+/// AudioSource. Clips named Music* are music; all others are sound effects. Music loops, except
+/// the game tracks MusicIngame*, which GameManager plays in turn as each ends.
 /// </summary>
 public class AudioManager : MonoBehaviour {
 	
@@ -33,7 +34,8 @@ public class AudioManager : MonoBehaviour {
 		// Load all sounds
 		foreach(Object clip in Resources.LoadAll("Sounds")) {
 			bool isMusic = clip.name.StartsWith("Music");
-			Sound sound = new Sound(1f, 1f, isMusic, (AudioClip)clip, !isMusic);
+			bool loop = isMusic && !clip.name.StartsWith("MusicIngame");
+			Sound sound = new Sound(1f, 1f, loop, (AudioClip)clip, !isMusic);
 			AudioSource source = gameObject.AddComponent<AudioSource>();
 			source.clip = sound.Clip;
 			source.volume = sound.Volume;

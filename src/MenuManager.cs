@@ -488,6 +488,10 @@ public class MenuManager : MonoBehaviour
             AudioManager.Instance.FadeSoundOut("MusicIngame1");
             AudioManager.Instance.FadeSoundOut("MusicIngame2");
         }
+        if (transitionMenuName == "UserLevelsMenu")
+        {
+            AudioManager.Instance.FadeSoundOut("MusicEditor");
+        }
         if (transitionMenuName == "MainMenu")
         {
             // Just to be safe...

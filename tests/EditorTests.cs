@@ -107,7 +107,7 @@ public class EditorTests
 
 		game.Do("click textField", "type Rocks\\n");
 		Assert.Equal("Rocks", Text(game, "LevelName"));
-		game.Do("click SAVE");
+		game.Do("click SAVE", "wait 2");
 		Assert.Equal("Rocks", Text(game, "Level0"));
 		Assert.True(ThumbnailShown(game, 0));
 		Assert.Equal("Create new level", Text(game, "Level1"));
@@ -117,6 +117,16 @@ public class EditorTests
 		Assert.Equal("Rocks", Text(game, "Level0"));
 		Assert.True(ThumbnailShown(game, 0));
 		Assert.Equal(6, Layer(File.ReadAllText(Path.Combine(game.DataPath, "Levels", "0000.txt")), 2, 2)[0]);
+	}
+
+	[Fact]
+	public void LeavingTheEditorWithoutSavingPlaysTheMenuMusicAlone()
+	{
+		GameRun game = OpenTemplate();
+		Assert.Contains("MusicEditor", game.Sounds());
+		game.Do("click back", "click QUIT", "wait 3");
+		Assert.Equal("UserLevelsMenu", MenuManager.Instance.CurrentMenuName);
+		Assert.Equal(new[] { "MusicMenu" }, game.Sounds());
 	}
 
 	[Fact]
@@ -130,7 +140,7 @@ public class EditorTests
 
 		game.Do("drag " + Cell(4, 4) + " " + Cell(4, 8), "click back");
 		Assert.Equal("Field", Text(game, "LevelName"));
-		game.Do("click SAVE");
+		game.Do("click SAVE", "wait 2");
 
 		Assert.Equal("Field", Text(game, "Level0"));
 		string saved = File.ReadAllText(Path.Combine(dataPath, "Levels", "0000.txt"));

@@ -119,17 +119,36 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void MenuMusicPlaysOnTheMenusAndGameMusicInALevel()
+	public void MenuMusicPlaysOnTheMenusAndTheGameTracksTakeTurnsInALevelAndTheLevelSelect()
 	{
 		GameRun game = StartLevel(1);
 		Assert.DoesNotContain("MusicMenu", game.Sounds());
-		Assert.Contains(game.Sounds(), sound => sound == "MusicIngame1" || sound == "MusicIngame2");
+		AssertGameTracksTakeTurns(game);
+
+		// Leaving at once, the track that just started still plays in the level select; when it ends the other follows.
+		game.Do("click pause", "click QUIT", "wait 3");
+		Assert.True(game.Shows("thumbnail"));
+		AssertGameTracksTakeTurns(game);
 
 		// Back on the main menu the game music fades out before the menu music starts.
-		game.Do("click pause", "click QUIT", "wait 3", "click back", "wait 4");
+		game.Do("click back", "wait 4");
 		Assert.True(game.Shows("StartGame"));
 		Assert.Contains("MusicMenu", game.Sounds());
 		Assert.DoesNotContain(game.Sounds(), sound => sound.StartsWith("MusicIngame"));
+	}
+
+	// The game track playing ends (the placeholders last 10 s) and the other one follows, alone.
+	static void AssertGameTracksTakeTurns(GameRun game)
+	{
+		string first = GameTracks(game);
+		Assert.Contains(first, new[] { "MusicIngame1", "MusicIngame2" });
+		game.RunUntil(() => GameTracks(game) != first, 10.5f);
+		Assert.Equal(first == "MusicIngame1" ? "MusicIngame2" : "MusicIngame1", GameTracks(game));
+	}
+
+	static string GameTracks(GameRun game)
+	{
+		return string.Join(" ", game.Sounds().Where(sound => sound.StartsWith("MusicIngame")));
 	}
 
 	[Fact]
@@ -147,12 +166,9 @@ public class GameplayTests
 	public void PauseTogglesSilenceAndRestoreMusicAndSoundAndBackToMenuLeavesTheLevel()
 	{
 		GameRun game = StartLevel(1);
-		game.Do("click pause");
-		string music = game.Sounds().First(sound => sound.StartsWith("MusicIngame"));
-
-		game.Do("click MUSIC");
+		game.Do("click pause", "click MUSIC");
 		Assert.Equal("\"Music Off\"", Content(game, "MUSIC"));
-		Assert.Contains(music + " (muted)", game.Sounds());
+		Assert.Contains(game.Sounds(), sound => sound.StartsWith("MusicIngame") && sound.EndsWith(" (muted)"));
 		Assert.Contains("ButtonPress", game.Sounds());
 
 		game.Do("click SOUND");
@@ -160,7 +176,7 @@ public class GameplayTests
 		Assert.Contains("ButtonPress (muted)", game.Sounds());
 
 		game.Do("click MUSIC", "click SOUND");
-		Assert.Contains(music, game.Sounds());
+		Assert.Contains(game.Sounds(), sound => sound == "MusicIngame1" || sound == "MusicIngame2");
 		Assert.Contains("ButtonPress", game.Sounds());
 		Assert.True(GlobalData.MusicEnabled && GlobalData.SoundEnabled);
 
