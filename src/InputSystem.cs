@@ -65,7 +65,7 @@ public class InputSystem : MonoBehaviour
                 if (GameManager.Instance.CurrentGameState == GameManager.GameState.GAMEOVER ||
                     GameManager.Instance.CurrentGameState == GameManager.GameState.INGAME)
                 {
-                    if (Input.GetKeyDown(KeyCode.R))
+                    if (Input.GetKeyDown(KeyCode.R) && !GameManager.Instance.PopupTimer.GetStart())
                     {
                         GameManager.Instance.LevelSystem.ResetLevel();
                     }

@@ -105,6 +105,25 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void KeyRResetsALevelInPlayButNotWhileTheWonLevelWaitsForItsPopup()
+	{
+		GameRun game = StartLevel(1);
+		Tap(game, Field, 0.5f);
+		game.Do("key R");
+		Assert.Equal("ball_arrow", Content(game, "ball"));
+
+		// Won in 13 taps, a bronze: R before the popup shows leaves the taps, the cup and the save as they are.
+		Tap(game, Field, 0.1f);
+		for (int tap = 0; tap < 13; tap++)
+			Tap(game, Field, 0.02f);
+		game.RunUntil(() => GameManager.Instance.PopupTimer.GetStart(), 5f);
+		game.Do("key R");
+		game.RunUntil(() => MenuManager.Instance.CurrentPopupName == "LevelCompletePopup", 3f);
+		Assert.Equal("\"You did it in 13 taps!\"", Content(game, "TAPS"));
+		Assert.Equal(1, HandleData.LevelsPlayed[0]);
+	}
+
+	[Fact]
 	public void SharedLevelsTabsSwitch()
 	{
 		GameRun game = new GameRun();
