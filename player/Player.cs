@@ -153,7 +153,7 @@ public class Player
 		public string Content;
 	}
 
-	// The objects a camera would draw: active, with an enabled renderer, inside the screen, nearest first.
+	// The objects a camera would draw: active, with an enabled renderer, not fully transparent, inside the screen, nearest first.
 	public static List<Visible> VisibleObjects()
 	{
 		List<Visible> list = new List<Visible>();
@@ -165,6 +165,10 @@ public class Player
 			Renderer renderer = obj.renderer;
 			TextMesh text = obj.GetComponent<TextMesh>();
 			if ((renderer == null || !renderer.enabled) && text == null)
+				continue;
+			// The game hides some items with a colour of alpha 0: a text's colour, a material's colour or its tint.
+			Material material = renderer != null ? renderer.sharedMaterial : text.font != null ? text.font.material : null;
+			if (material != null && (material.color.a == 0f || material.GetColor("_TintColor").a == 0f))
 				continue;
 
 			Vector3 center = camera.WorldToScreenPoint(obj.transform.position);

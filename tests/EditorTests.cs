@@ -7,7 +7,7 @@ using Xunit;
 public class EditorTests
 {
 	// Main menu, Create, the first empty slot, the first template ("Open Field": the ball and a ring, no walls).
-	static GameRun OpenTemplate()
+	internal static GameRun OpenTemplate()
 	{
 		GameRun game = new GameRun();
 		game.Do("click Splash", "click Create", "click Level0");
@@ -105,7 +105,7 @@ public class EditorTests
 		game.Do("click objectFolder", "click blockObject", "click back");
 		Assert.Equal("Tap here to change", Text(game, "LevelName"));
 
-		game.Do("click textField", "type Rocks\\n");
+		game.Do("click LevelName", "type Rocks\\n");
 		Assert.Equal("Rocks", Text(game, "LevelName"));
 		game.Do("click SAVE", "wait 2");
 		Assert.Equal("Rocks", Text(game, "Level0"));
@@ -155,14 +155,15 @@ public class EditorTests
 		string dataPath = GameRun.NewDataPath();
 		WriteLevel(dataPath, "0000", "Field");
 		GameRun game = new GameRun(dataPath);
-		game.Do("click Splash", "click Create", "click deleteIcon");
+		game.Do("click Splash", "click Create");
+		game.Do(game.ClickOn("delete"));
 		Assert.Contains("'Field'", Text(game, "MESSAGE"));
 
 		game.Do("click CLOSE");
 		Assert.Equal("Field", Text(game, "Level0"));
 		Assert.True(File.Exists(Path.Combine(dataPath, "Levels", "0000.txt")));
 
-		game.Do("click deleteIcon", "click APPLY");
+		game.Do(game.ClickOn("delete"), "click APPLY");
 		Assert.Equal("Create new level", Text(game, "Level0"));
 		Assert.False(File.Exists(Path.Combine(dataPath, "Levels", "0000.txt")));
 		Assert.False(File.Exists(Path.Combine(dataPath, "LevelInfo", "0000.txt")));

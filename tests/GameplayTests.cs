@@ -70,8 +70,7 @@ public class GameplayTests
 	[Fact]
 	public void EditorShowsTheBallAsAnArrowAndRefusesToDeleteIt()
 	{
-		GameRun game = new GameRun();
-		game.Do("click Splash", "wait 1", "click Create", "wait 2", "click Level0", "wait 1", "click thumbnail", "wait 3");
+		GameRun game = EditorTests.OpenTemplate();
 		Assert.Equal("ball_arrow", Content(game, "ball"));
 		string cell = BallCells();
 		Assert.NotEmpty(cell);
@@ -84,8 +83,8 @@ public class GameplayTests
 		// Dragged off the grid, where other objects are deleted, it goes back to its cell.
 		Vector3 ball = game.Where("ball");
 		game.Mouse(ball, true, 0.1f);
-		game.Mouse(ball - new Vector3(200, 0, 0), true, 0.1f);
-		game.Mouse(ball - new Vector3(200, 0, 0), false, 0.5f);
+		game.Mouse(new Vector3(60, ball.y, 0), true, 0.1f);
+		game.Mouse(new Vector3(60, ball.y, 0), false, 0.5f);
 		Assert.Equal(ball, game.Where("ball"));
 		Assert.Equal(cell, BallCells());
 	}

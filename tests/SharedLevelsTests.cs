@@ -166,7 +166,8 @@ public class SharedLevelsTests
 		File.WriteAllText(Path.Combine(game.DataPath, "Levels", "0000.txt"), Level());
 		File.WriteAllText(Path.Combine(game.DataPath, "LevelInfo", "0000.txt"), "Gone\n" + code);
 
-		game.Do("click Splash", "wait 1", "click CLOSE", "click Create", "wait 1", "click deleteIcon");
+		game.Do("click Splash", "wait 1", "click CLOSE", "click Create", "wait 1");
+		game.Do(game.ClickOn("delete"));
 		Assert.Equal("Are you sure you want to remove\n'Gone'\nfrom the server?", Text(game, "MESSAGE"));
 		game.Do("click APPLY", "wait 1");
 
@@ -235,7 +236,9 @@ public class SharedLevelsTests
 		GameRun game = Start(string.Empty);
 		Publish("Carla", "Hers");
 
-		game.Do("click Splash", "wait 1", "click Shared", "wait 1", "click playIcon", "wait 2", "click 480 320", "wait 2", "type Carla\\n", "wait 1");
+		game.Do("click Splash", "wait 1", "click Shared", "wait 1", "click playIcon", "wait 2", "click 480 320", "wait 2");
+		Assert.Null(Text(game, "EXISTS"));
+		game.Do("type Carla\\n", "wait 1");
 
 		Assert.Equal("Already exists!", Text(game, "EXISTS"));
 		Assert.Null(Text(game, "RATE"));
