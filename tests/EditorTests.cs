@@ -156,14 +156,14 @@ public class EditorTests
 		WriteLevel(dataPath, "0000", "Field");
 		GameRun game = new GameRun(dataPath);
 		game.Do("click Splash", "click Create");
-		game.Do(game.ClickOn("delete"));
+		game.Do("click " + Point(game.Showing("delete")));
 		Assert.Contains("'Field'", Text(game, "MESSAGE"));
 
 		game.Do("click CLOSE");
 		Assert.Equal("Field", Text(game, "Level0"));
 		Assert.True(File.Exists(Path.Combine(dataPath, "Levels", "0000.txt")));
 
-		game.Do(game.ClickOn("delete"), "click APPLY");
+		game.Do("click " + Point(game.Showing("delete")), "click APPLY");
 		Assert.Equal("Create new level", Text(game, "Level0"));
 		Assert.False(File.Exists(Path.Combine(dataPath, "Levels", "0000.txt")));
 		Assert.False(File.Exists(Path.Combine(dataPath, "LevelInfo", "0000.txt")));

@@ -111,11 +111,10 @@ public class GameRun
 		return Visible().First(item => item.Object.name == name).Center;
 	}
 
-	// A click on the first visible item showing this texture, for a button whose own quad the game made transparent.
-	public string ClickOn(string content)
+	// The screen point of the first visible item showing this texture, for a button whose own quad the game made transparent.
+	public Vector3 Showing(string content)
 	{
-		Vector3 at = Visible().First(item => item.Content == content).Center;
-		return string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", at.x, at.y);
+		return Visible().First(item => item.Content == content).Center;
 	}
 
 	// Puts the mouse at a screen point with the button held or not, then lets the game run: a press, a drag or a release.

@@ -167,7 +167,7 @@ public class SharedLevelsTests
 		File.WriteAllText(Path.Combine(game.DataPath, "LevelInfo", "0000.txt"), "Gone\n" + code);
 
 		game.Do("click Splash", "wait 1", "click CLOSE", "click Create", "wait 1");
-		game.Do(game.ClickOn("delete"));
+		game.Do(At(game.Showing("delete")));
 		Assert.Equal("Are you sure you want to remove\n'Gone'\nfrom the server?", Text(game, "MESSAGE"));
 		game.Do("click APPLY", "wait 1");
 
