@@ -230,13 +230,13 @@ public class LevelData
             // spaces. A name shorter than three characters throws here.
             levelNames[fileIterator] = levelNames[fileIterator].Substring(3, levelNames[fileIterator].Length - 3);
             levelNames[fileIterator] = levelNames[fileIterator].Replace("_", " ");
-            // Only the first six templates are copied, and only while the level loop is still
-            // running. This throws if there are fewer than six templates or fewer than six levels,
-            // and it leaves every template after the sixth null.
-            if (fileIterator < 6)
-            {
-                templateTextAssets[fileIterator] = (TextAsset)templateAssetList[fileIterator];
-            }
+            fileIterator++;
+        }
+        // The templates are copied on their own, whatever the number of levels.
+        fileIterator = 0;
+        while (fileIterator < templateAssetList.Length)
+        {
+            templateTextAssets[fileIterator] = (TextAsset)templateAssetList[fileIterator];
             fileIterator++;
         }
     }

@@ -441,7 +441,7 @@ public class LevelEditorMenu : Menu
 			// Remove linked button
 			if (this.tempLinkNum > 2)
 			{
-				this.tempLinkNum -= (this.tempLinkNum > 2000 ? 2000 : 1000);
+				this.tempLinkNum -= (this.tempLinkNum >= 2000 ? 2000 : 1000);
 				// Buttons are found by the name "button_(row,col)". UpdateID renames a button
 				// whenever it moves, so the name must stay in that format.
 				GameObject.Find("button_(" + this.levelSystem.GetXYFromInt(this.tempLinkNum).y + "," + this.levelSystem.GetXYFromInt(this.tempLinkNum).x + ")").GetComponent<Button>().RemoveLinkedObject(linkEntity.gameObject);
@@ -458,7 +458,7 @@ public class LevelEditorMenu : Menu
 		for (this.linkIterator = 0; this.linkIterator < _entityObject.GetComponent<Button>().LinkedObjects.Count; this.linkIterator++)
 		{
 			this.tempLinkID = _entityObject.GetComponent<Button>().LinkedObjects[this.linkIterator].GetComponent<Entity>().ID;
-			LevelData.FloorObjectsLayer.SetIndex(this.tempLinkID.GetIndex(0, 0), this.tempLinkID.GetIndex(0, 1), (LevelData.FloorObjectsLayer.GetIndex(this.tempLinkID.GetIndex(0, 0), this.tempLinkID.GetIndex(0, 1)) > 2000 ? 2000 : 1000) + id[0]*GlobalData.COLUMNS+id[1]);
+			LevelData.FloorObjectsLayer.SetIndex(this.tempLinkID.GetIndex(0, 0), this.tempLinkID.GetIndex(0, 1), (LevelData.FloorObjectsLayer.GetIndex(this.tempLinkID.GetIndex(0, 0), this.tempLinkID.GetIndex(0, 1)) >= 2000 ? 2000 : 1000) + id[0]*GlobalData.COLUMNS+id[1]);
 		}
 	}
 	
@@ -837,12 +837,14 @@ public class LevelEditorMenu : Menu
 			{	
 				this.levelChanged = true;
 				
+				// The gap fill below clears and refills floorTilesToDelete, so this block's tiles
+				// go first.
+				this.DeleteFloorTiles();
+
 				if (!swipeMode)
 				{
 					this.SwipeTiles(this.GridLocation(new Vector2(position.x, position.y)));
 				}
-
-				this.DeleteFloorTiles();
 			}
 		}
 		
@@ -857,6 +859,9 @@ public class LevelEditorMenu : Menu
 	/// </summary>
 	private void SwipeTiles(int[] _gridLocation)
 	{
+		// The gap fill below rewrites the shared gridLocation array that is passed in, so the
+		// touched cell is kept in a copy.
+		_gridLocation = (int[])_gridLocation.Clone();
 		if (this.lastFloorIndex != null && this.lastFloorIndex != _gridLocation)
 		{
 			this.vSwipeDiff = (int)Mathf.Abs((float)(_gridLocation[0]-this.lastFloorIndex[0]));
@@ -913,10 +918,8 @@ public class LevelEditorMenu : Menu
 			}
 		}
 		
-		if (this.gridLocation[0] >= 0 && this.gridLocation[1] >= 0 && this.gridLocation[0] < GlobalData.ROWS && this.gridLocation[1] < GlobalData.COLUMNS)
+		if (_gridLocation[0] >= 0 && _gridLocation[1] >= 0 && _gridLocation[0] < GlobalData.ROWS && _gridLocation[1] < GlobalData.COLUMNS)
 		{
-			// The bounds test reads the shared gridLocation array, which is normally the same
-			// array as _gridLocation.
 			this.lastFloorIndex[0] = _gridLocation[0];
 			this.lastFloorIndex[1] = _gridLocation[1];
 		}
@@ -1043,7 +1046,12 @@ public class LevelEditorMenu : Menu
 	/// </summary>
 	private void DeleteObject(GameObject _levelObject, Entity _entityObject)
 	{		
-		if (_entityObject.Type == Entity.EntityType.PLAYER || (_entityObject.Type == Entity.EntityType.RING && GameManager.Instance.RingsLeft <= 1))
+		// A new object was never written to the grids.
+		if (this.newObject && _levelObject == this.selectedObject)
+		{
+			this.DeleteNewObject(_levelObject);
+		}
+		else if (_entityObject.Type == Entity.EntityType.PLAYER || (_entityObject.Type == Entity.EntityType.RING && GameManager.Instance.RingsLeft <= 1))
 		{
 			this.ToPreviousLocation(_entityObject);
 			this.ClearSelection();
@@ -1132,13 +1140,14 @@ public class LevelEditorMenu : Menu
 	}
 	
 	/// <summary>
-	/// Removes an object that was never written to the grids, so only the twin's level cell needs
+	/// Removes an object that was never written to the grids, so only the twin's cells need
 	/// clearing. TeleportsActive is freed here because AddObject reserved the pair index.
 	/// </summary>
 	private void DeleteNewObject(GameObject _levelObject)
 	{
 		AudioManager.Instance.PlaySound("EditorRemoveObject");
 		this.levelSystem.LevelObjects.Remove(_levelObject);
+		this.linkableObjects.Remove(_levelObject.GetComponent<Entity>());
 		if(this.levelSystem.SpikeObjects.Contains(_levelObject))
 		{
 			this.levelSystem.SpikeObjects.Remove(_levelObject);
@@ -1173,12 +1182,16 @@ public class LevelEditorMenu : Menu
 					break;
 			}
 			LevelData.LevelObjectsLayer.SetIndex(_levelObject.GetComponent<Teleport>().Twin.GetComponent<Entity>().ID.GetIndex(0, 0), _levelObject.GetComponent<Teleport>().Twin.GetComponent<Entity>().ID.GetIndex(0, 1), 0);
+			this.ClearNegativeArea(_levelObject.GetComponent<Teleport>().Twin.GetComponent<Entity>().ID.GetIndex(0, 0), _levelObject.GetComponent<Teleport>().Twin.GetComponent<Entity>().ID.GetIndex(0, 1), 0, 1);
 			this.levelSystem.LevelObjects.Remove(_levelObject.GetComponent<Teleport>().Twin);
+			this.linkableObjects.Remove(_levelObject.GetComponent<Teleport>().Twin.GetComponent<Entity>());
 			GameObject.Destroy(_levelObject.GetComponent<Teleport>().Twin);
 		}
 		
 		GameObject.Destroy(_levelObject);
 		this.ClearSelection();
+		this.newObject = false;
+		this.newIndex = 0;
 	}
 	
 	/// <summary>
@@ -1223,7 +1236,7 @@ public class LevelEditorMenu : Menu
 		{
 			if (LevelData.FloorObjectsLayer.GetIndex(_entityObject.ID.GetIndex(0, 0), _entityObject.ID.GetIndex(0, 1)) > 2)
 			{
-				if (LevelData.FloorObjectsLayer.GetIndex(_entityObject.ID.GetIndex(0, 0), _entityObject.ID.GetIndex(0, 1)) > 2000)
+				if (LevelData.FloorObjectsLayer.GetIndex(_entityObject.ID.GetIndex(0, 0), _entityObject.ID.GetIndex(0, 1)) >= 2000)
 				{
 					LevelData.FloorObjectsLayer.SetIndex(_entityObject.ID.GetIndex(0, 0), _entityObject.ID.GetIndex(0, 1), LevelData.FloorObjectsLayer.GetIndex(_entityObject.ID.GetIndex(0, 0), _entityObject.ID.GetIndex(0, 1))-1000);
 				}
@@ -1363,7 +1376,7 @@ public class LevelEditorMenu : Menu
 				
 						LevelData.LevelObjectsLayer.SetIndex(newID[0], newID[1], this.newIndex);	
 						LevelData.LevelObjectsRotation.SetIndex(newID[0], newID[1], 0);
-						this.levelSystem.LevelGameObjects.SetObject(newID[0], newID[1], this.selectedObject);
+						this.levelSystem.LevelGameObjects.SetObject(newID[0], newID[1], _entityObject.gameObject);
 						this.newObject = false;
 						this.newIndex = 0;
 				
@@ -1407,7 +1420,7 @@ public class LevelEditorMenu : Menu
 					else if (LevelData.FloorObjectsLayer.GetIndex(newID[0], newID[1]) > 2)
 					{
 						this.tempLinkNum = LevelData.FloorObjectsLayer.GetIndex(newID[0], newID[1]);
-						this.tempLinkNum -= (this.tempLinkNum > 2000 ? 2000 : 1000);
+						this.tempLinkNum -= (this.tempLinkNum >= 2000 ? 2000 : 1000);
 						GameObject.Find("button_(" + this.levelSystem.GetXYFromInt(this.tempLinkNum).y + "," + this.levelSystem.GetXYFromInt(this.tempLinkNum).x + ")").GetComponent<Button>().UpdateLinks();
 					}
 				}
@@ -2405,12 +2418,12 @@ public class LevelEditorMenu : Menu
 		{
 			for (this.linkIterator = 0; this.linkIterator < this.linkableObjects.Count; this.linkIterator++)
 			{
-				// Values from 1000 up to 2000 are only checked when above 1000 exactly, because
-				// 1000 itself is not a valid button cell code.
-				if (LevelData.FloorObjectsLayer.GetIndex(this.linkableObjects[this.linkIterator].ID.GetIndex(0, 0), this.linkableObjects[this.linkIterator].ID.GetIndex(0, 1)) > 1000)
+				// Objects linked to another button get no marker; 1000 is the link to the button on
+				// cell 0.
+				if (LevelData.FloorObjectsLayer.GetIndex(this.linkableObjects[this.linkIterator].ID.GetIndex(0, 0), this.linkableObjects[this.linkIterator].ID.GetIndex(0, 1)) >= 1000)
 				{	
 					this.tempLinkNum = LevelData.FloorObjectsLayer.GetIndex(this.linkableObjects[this.linkIterator].ID.GetIndex(0, 0), this.linkableObjects[this.linkIterator].ID.GetIndex(0, 1));
-					this.tempLinkNum -= (this.tempLinkNum > 2000 ? 2000 : 1000);
+					this.tempLinkNum -= (this.tempLinkNum >= 2000 ? 2000 : 1000);
 					if (this.selectedEntity.ID.GetIndex(0, 0) != this.levelSystem.GetXYFromInt(this.tempLinkNum).y || this.selectedEntity.ID.GetIndex(0, 1) != this.levelSystem.GetXYFromInt(this.tempLinkNum).x)
 					{
 						continue;

@@ -88,6 +88,9 @@ public class LevelSystem : MonoBehaviour {
     public void UpdateWalls()
     {
         GameManager.Instance.ObjectPoolSystem.ReleaseAllObjects();
+        // The walls went back to the pool, so they leave levelObjects; the ones requested below
+        // are added again.
+        levelObjects.RemoveAll(obj => obj != null && obj.GetComponent<Entity>() != null && obj.GetComponent<Entity>().Type == Entity.EntityType.WALL);
 
         Object.DestroyImmediate(floorObjectsGrid);
         Object.DestroyImmediate(wallObjectsGrid);
@@ -454,7 +457,7 @@ public class LevelSystem : MonoBehaviour {
                         }
                         break;
                     default:
-                        if (floorObjectsLayer.GetIndex(i, j) > 1000)
+                        if (floorObjectsLayer.GetIndex(i, j) >= 1000)
                         {
                             int link = floorObjectsLayer.GetIndex(i, j);
                             link -= 1000;
@@ -464,11 +467,9 @@ public class LevelSystem : MonoBehaviour {
                                 if (!levelObject.GetComponent<UpDown>())
                                     levelObject.AddComponent<UpDown>();
 
-                                // After the first 1000 is taken off, a value still above 1000
-                                // carries the extra 1000 for "start up". Note that a raw value of
-                                // exactly 2000 leaves link equal to 1000, which takes the down
-                                // branch.
-                                if (link > 1000)
+                                // After the first 1000 is taken off, a value of 1000 or more
+                                // carries the extra 1000 for "start up".
+                                if (link >= 1000)
                                 {
                                     levelObject.GetComponent<UpDown>().SignalUp();
                                     link -= 1000;
@@ -716,13 +717,13 @@ public class LevelSystem : MonoBehaviour {
         }
         else
         {
-            // A new tile made here is not saved back into floorGameObjects.
             floorObject = (GameObject)Instantiate(LevelData.FloorPrefabs[1]);
             floorObject.transform.parent = floorObjectsGrid.transform;
             floorObject.transform.position = GetLocation(x, y);
             floorObject.transform.position -= new Vector3(0, 0, 0.25f);
             floorObject.name = "floor_(" + y + "," + x + ")";
             floorObject.GetComponent<FloorTile>().SetTexture(GUIItem.AddAreaHatching);
+            floorGameObjects.SetObject(y, x, floorObject);
         }
 
         LevelData.FloorObjectsLayer.SetIndex(y, x, 0);
@@ -804,7 +805,8 @@ public class LevelSystem : MonoBehaviour {
 
                     makeSpriteLarger = true;
 
-                    while (makeSpriteLarger)
+                    // A run on the last row has no row below it to grow into.
+                    while (makeSpriteLarger && yPos + ySize < GlobalData.ROWS)
                     {
                         for (int i = xIndex; i < xIndex + xSize; i++)
                         {

@@ -18,13 +18,17 @@ public class EditorTests
 		return game;
 	}
 
-	// A saved level as the editor writes it: the ball, a ring and a block at (4,4), with the cells they cover.
-	static void WriteLevel(string dataPath, string id, string name)
+	// A saved level as the editor writes it: the ball, a ring and the given pieces (row, column, code, floor code; a block at
+	// (4,4) if none given), each 2x2 piece with the cells it covers, a wall (code 1) on its cell alone.
+	static void WriteLevel(string dataPath, string id, string name, params int[][] pieces)
 	{
 		IntArray floor = new IntArray(GlobalData.ROWS, GlobalData.COLUMNS), level = new IntArray(GlobalData.ROWS, GlobalData.COLUMNS);
-		foreach (int[] cell in new[] { new[] { 10, 12, 4 }, new[] { 8, 12, 3 }, new[] { 4, 4, 6 } })
+		foreach (int[] cell in new[] { new[] { 10, 12, 4, 0 }, new[] { 8, 12, 3, 0 } }.Concat(pieces.Length > 0 ? pieces : new[] { new[] { 4, 4, 6, 0 } }))
 		{
 			level.SetIndex(cell[0], cell[1], cell[2]);
+			floor.SetIndex(cell[0], cell[1], cell[3]);
+			if (cell[2] == 1)
+				continue;
 			level.SetIndex(cell[0], cell[1] + 1, -cell[2]);
 			level.SetIndex(cell[0] + 1, cell[1], -cell[2]);
 			level.SetIndex(cell[0] + 1, cell[1] + 1, -cell[2]);
@@ -33,6 +37,16 @@ public class EditorTests
 		Directory.CreateDirectory(Path.Combine(dataPath, "LevelInfo"));
 		File.WriteAllText(Path.Combine(dataPath, "Levels", id + ".txt"), LevelData.ConvertLevelToTextAsset(floor, level, new IntArray(GlobalData.ROWS, GlobalData.COLUMNS)));
 		File.WriteAllText(Path.Combine(dataPath, "LevelInfo", id + ".txt"), name + "\n");
+	}
+
+	// A game opened on the editor with that saved level in slot 0.
+	static GameRun OpenLevel(params int[][] pieces)
+	{
+		string dataPath = GameRun.NewDataPath();
+		WriteLevel(dataPath, "0000", "Field", pieces);
+		GameRun game = new GameRun(dataPath);
+		game.Do("click Splash", "click Create", "click Level0", "wait 2");
+		return game;
 	}
 
 	// The screen point of a grid cell's centre (row, column) under the game's camera.
@@ -132,10 +146,7 @@ public class EditorTests
 	[Fact]
 	public void SavedLevelReopensInTheEditorAndSavesItsChange()
 	{
-		string dataPath = GameRun.NewDataPath();
-		WriteLevel(dataPath, "0000", "Field");
-		GameRun game = new GameRun(dataPath);
-		game.Do("click Splash", "click Create", "click Level0", "wait 2");
+		GameRun game = OpenLevel();
 		Assert.True(game.Shows("breakable_block_(4,4)"));
 
 		game.Do("drag " + Cell(4, 4) + " " + Cell(4, 8), "click back");
@@ -143,7 +154,7 @@ public class EditorTests
 		game.Do("click SAVE", "wait 2");
 
 		Assert.Equal("Field", Text(game, "Level0"));
-		string saved = File.ReadAllText(Path.Combine(dataPath, "Levels", "0000.txt"));
+		string saved = File.ReadAllText(Path.Combine(game.DataPath, "Levels", "0000.txt"));
 		Assert.Equal(0, Layer(saved, 4, 4)[0]);
 		Assert.Equal(6, Layer(saved, 4, 8)[0]);
 		Assert.Equal(4, Layer(saved, 10, 12)[0]);
@@ -236,5 +247,61 @@ public class EditorTests
 		Assert.Equal("Create new level", Text(game, "Level11"));
 		game.Do("click arrowLeft", "click arrowLeft", "click arrowLeft");
 		Assert.Equal("Two", Text(game, "Level2"));
+	}
+
+	[Fact]
+	public void NewObjectDroppedOffTheFieldIsDiscardedAndTheNextMoveFreesTheOldCells()
+	{
+		GameRun game = OpenTemplate();
+		game.Do("click objectFolder");
+		game.Do("drag " + Point(game.Where("blockObject")) + " 60 320");
+		Assert.Null(Placed(Entity.EntityType.BREAKABLE_BLOCK));
+
+		game.Do("drag " + Cell(8, 12) + " " + Cell(8, 4));
+		Assert.Equal(0, LevelData.LevelObjectsLayer.GetIndex(8, 12));
+		Assert.Equal(0, LevelData.LevelObjectsLayer.GetIndex(9, 13));
+		Assert.Equal(3, LevelData.LevelObjectsLayer.GetIndex(8, 4));
+		Assert.Equal(-3, LevelData.LevelObjectsLayer.GetIndex(9, 5));
+	}
+
+	[Fact]
+	public void NewRingDroppedOnATakenCellGetsNoLinkMarker()
+	{
+		GameRun game = OpenLevel(new[] { 4, 4, 12, 0 });
+		Vector3 ball = game.Where("ball");
+		game.Do("click objectFolder");
+		game.Do("drag " + Point(game.Where("ringObject")) + " " + Cell(10, 12));
+		Assert.Equal(4, LevelData.LevelObjectsLayer.GetIndex(10, 12));
+
+		// The button's link mode marks the placed ring alone.
+		game.Do("click " + Cell(4, 4), "click link");
+		Assert.Contains(game.Visible(), v => v.Object.name == "link" && Vector3.Distance(v.Center, game.Where("ring_(8,12)")) < 5);
+		Assert.DoesNotContain(game.Visible(), v => v.Object.name == "link" && Vector3.Distance(v.Center, ball) < 5);
+	}
+
+	[Fact]
+	public void LevelWithWallsOverAnOpenBottomRowOpensPlaysAndKeepsEachWallOnce()
+	{
+		GameRun game = OpenLevel(Enumerable.Range(0, GlobalData.COLUMNS).Select(column => new[] { GlobalData.ROWS - 2, column, 1, 0 }).ToArray());
+		Assert.True(game.Shows("ball"));
+
+		game.Do("click testPublish", "wait 1", "click back", "wait 2");
+		GameObject[] walls = GameManager.Instance.LevelSystem.LevelObjects.Where(o => o != null && o.GetComponent<Entity>().Type == Entity.EntityType.WALL).ToArray();
+		Assert.Equal(GlobalData.COLUMNS, walls.Length);
+		Assert.Equal(walls.Length, walls.Distinct().Count());
+		Assert.DoesNotContain(game.Log, line => line.Contains("Exception"));
+	}
+
+	[Fact]
+	public void PiecesLinkedToAButtonOnTheFirstCellStartDownOrUpInTestPlay()
+	{
+		// Floor code 1000 + the button's cell links a piece starting down, 2000 + the cell one starting up.
+		GameRun game = OpenLevel(new[] { 0, 0, 12, 0 }, new[] { 4, 8, 7, 1000 }, new[] { 4, 16, 7, 2000 });
+		game.Do("click testPublish", "wait 1");
+
+		Assert.False(GameManager.Instance.LevelSystem.LevelGameObjects.GetObject(4, 8).GetComponent<UpDown>().Up);
+		Assert.True(GameManager.Instance.LevelSystem.LevelGameObjects.GetObject(4, 16).GetComponent<UpDown>().Up);
+		Assert.Equal(2, GameObject.Find("button_(0,0)").GetComponent<Button>().LinkedObjects.Count);
+		Assert.DoesNotContain(game.Log, line => line.Contains("Exception"));
 	}
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -117,10 +119,42 @@ public class ResourcesTests
 		Assert.Superset(new HashSet<int>(Enumerable.Range(1, 12)), kinds);
 	}
 
-	[Fact]
-	public void TemplatePopupShowsSixTemplatesAndOpensTheChosenOne()
+	// A copy of the game's resources that holds only the first built-in levels, as a smaller build would.
+	static string ResourcesWithLevels(int levels)
 	{
-		GameRun game = new GameRun();
+		DirectoryInfo resources = new DirectoryInfo(AppContext.BaseDirectory);
+		while (!Directory.Exists(Path.Combine(resources.FullName, "Assets", "Resources")))
+			resources = resources.Parent;
+		string copy = Path.Combine(Path.GetTempPath(), "resources-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(Path.Combine(resources.FullName, "Assets", "Resources"), "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(copy, Path.GetRelativePath(Path.Combine(resources.FullName, "Assets", "Resources"), file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		foreach (string level in Directory.GetFiles(Path.Combine(copy, "Levels", "GM1", "Area1")).OrderBy(name => name, StringComparer.Ordinal).Skip(levels))
+			File.Delete(level);
+		return copy;
+	}
+
+	[Theory]
+	[InlineData(6)]
+	[InlineData(3)]
+	public void TemplatePopupShowsSixTemplatesAndOpensTheChosenOne(int builtInLevels)
+	{
+		string resources = Environment.GetEnvironmentVariable("UNITY_RESOURCES");
+		if (builtInLevels < 6)
+			Environment.SetEnvironmentVariable("UNITY_RESOURCES", ResourcesWithLevels(builtInLevels));
+		GameRun game;
+		try
+		{
+			game = new GameRun();
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("UNITY_RESOURCES", resources);
+		}
+		Assert.Equal(builtInLevels, LevelData.TextAssets.Length);
 		game.Do("click Splash", "wait 1", "click Create", "wait 2", "click Level0");
 
 		List<Player.Visible> thumbnails = Thumbnails(game);
