@@ -193,12 +193,14 @@ public class Database : MonoBehaviour {
 
 	// Success method of level download
 	private IEnumerator DownloadSuccess(WWW _www, bool loadLevel) {
+		// The download's form, kept before a later request replaces the shared one
+		WWWForm downloadForm = form;
 		yield return _www;
 
 		if (_www.error == null) {
 			if (loadLevel) {
 				// Load the downloaded level
-				_www = new WWW(baseURL + loadLevelURL, form);
+				_www = new WWW(baseURL + loadLevelURL, downloadForm);
 				StartCoroutine(LoadLevelSuccess(_www));
 			} 
 		} else {

@@ -351,6 +351,7 @@ public static class GUIItem
 			// One texture repeat per 8 units of scale. Example: a scale of 12 by 6 gives tiling of
 			// 1.5 by 0.75.
 			tempChild.Material.mainTextureScale = new Vector2(tempChild.transform.localScale.x/8.0f, tempChild.transform.localScale.y/8.0f);
+			if(click >= 0) tempChild.HighlightMaterial = blockC[click];
 
 			tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 			// Only set 3 gets the hatching decorations, which are shifted 0.14 and 0.18 inward
@@ -363,9 +364,9 @@ public static class GUIItem
 			tempChild.transform.localScale = new Vector3(3.0f, 3.0f, 1.0f);
 		}
 		else tempChild.transform.localScale = new Vector3(horizontal/horizontalScale, vertical/verticalScale, 1.0f);
-		// This runs on the last child created. For set 3 that child is the lower-right hatching,
-		// not the centre.
-		if(click >= 0) tempChild.HighlightMaterial = blockC[click];
+		// For set 3 the last child created is the lower-right hatching; its centre got the
+		// highlight above.
+		if(click >= 0 && normal != 3) tempChild.HighlightMaterial = blockC[click];
 	}
 
 	/// <summary>

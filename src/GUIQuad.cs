@@ -235,7 +235,7 @@ public class GUIQuad : MonoBehaviour
     {
         tempChild = (GameObject)Instantiate(quadPrefab);
 		tempChild.GetComponent<GUIQuad>().Init(transform, "Status", texture, offset);
-		tempChild.transform.localScale *= scaleFactor;
+		tempChild.GetComponent<GUIQuad>().SetScale(tempChild.transform.localScale * scaleFactor);
 		return tempChild.GetComponent<GUIQuad>();
     }
 

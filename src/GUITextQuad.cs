@@ -59,8 +59,8 @@ public class GUITextQuad
         {
 			// Pulls the label 0.25 toward the camera on z so it draws in front of quads at the
 			// same depth.
-			position = value - depthOffset;
-            textComponent.transform.position = position;
+			position = value;
+            textComponent.transform.position = position - depthOffset;
         }
     }
 
@@ -84,7 +84,12 @@ public class GUITextQuad
     {
         set
         {
-            textComponent.font.material.color = value;
+            // Without a chalk font the label has no material of its own; its renderer's copy keeps
+            // the shared font material unchanged.
+            if (material != null)
+                material.color = value;
+            else
+                textComponent.renderer.material.color = value;
         }
     }
 

@@ -432,9 +432,10 @@ public class GameManager : MonoBehaviour {
 			if(ringsLeft == 0) {
 				isVictory = true;
 				deaths = 0;
-				// Sets the field directly rather than through CurrentGameState, so
-				// previousGameState stays INGAME and ExitGameState is skipped; InitGameState is
+				// Sets the fields directly rather than through CurrentGameState, so ExitGameState is
+				// skipped; previousGameState becomes INGAME even after a pause, and InitGameState is
 				// called by hand to make up for it.
+				previousGameState = currentGameState;
 				currentGameState = GameState.GAMEOVER;
 				InitGameState();
 				

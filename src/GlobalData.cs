@@ -69,7 +69,7 @@ public class GlobalData
 	/// </summary>
 	public static Vector2 TopLeft(float orthographicSize, float x, float y)
 	{
-		// Sets the aspect ratio on first use. BottomRight reads screen_resolution as it stands.
+		// Sets the aspect ratio on first use, as BottomRight does.
 		if(screen_resolution == 0f)
 			SetResolution();
 		
@@ -78,6 +78,9 @@ public class GlobalData
 	
 	public static Vector2 BottomRight(float orthographicSize, float x, float y)
 	{
+		if(screen_resolution == 0f)
+			SetResolution();
+		
 		return new Vector2((orthographicSize * screen_resolution) + x, 0 - orthographicSize + y);
 	}
 	

@@ -143,9 +143,9 @@ public class Line : MonoBehaviour
          }
          else
          {
-            lineRenderer.material.SetColor( "_TintColor", new Color( 0.5f, 0.5f, 0.5f, 0.5f - lineFadeOutTimer.GetTime() / lineFadeOutTimer.GetLimit() ) );
-            capStart.renderer.material.SetColor( "_TintColor", new Color( 0.5f, 0.5f, 0.5f, 0.5f - lineFadeOutTimer.GetTime() / lineFadeOutTimer.GetLimit() ) );
-            capEnd.renderer.material.SetColor( "_TintColor", new Color( 0.5f, 0.5f, 0.5f, 0.5f - lineFadeOutTimer.GetTime() / lineFadeOutTimer.GetLimit() ) );
+            lineRenderer.material.SetColor( "_TintColor", new Color( 0.5f, 0.5f, 0.5f, 0.5f - 0.5f * lineFadeOutTimer.GetTime() / lineFadeOutTimer.GetLimit() ) );
+            capStart.renderer.material.SetColor( "_TintColor", new Color( 0.5f, 0.5f, 0.5f, 0.5f - 0.5f * lineFadeOutTimer.GetTime() / lineFadeOutTimer.GetLimit() ) );
+            capEnd.renderer.material.SetColor( "_TintColor", new Color( 0.5f, 0.5f, 0.5f, 0.5f - 0.5f * lineFadeOutTimer.GetTime() / lineFadeOutTimer.GetLimit() ) );
          }
       }
    }

@@ -79,7 +79,7 @@ public class MenuManager : MonoBehaviour
         {
             // States 0 to 4 run a transition; Update moves it one step per frame, and 5 is the
             // idle state that StopTransition's caller leaves behind.
-            return (transitionState != 0 && transitionState != 5);
+            return (transitionState != 5);
         }
     }
 

@@ -130,7 +130,16 @@ public class MessagePopup : Menu
 				// the Init methods act as state and must stay in step with these checks.
 				if(GetText("APPLY") == "Post message")
 				{
-					ToMenu(manager.gameObject.GetComponent<SharedLevelsMenu>());
+					// A cancelled level share leaves the editor as the posted one does.
+					if(fbMessage == FacebookMessage.LEVEL)
+					{
+						((LevelEditorMenu)MenuManager.Instance.CurrentMenu).BackToLevelEditor();
+						ToMenu(manager.gameObject.GetComponent<UserLevelsMenu>());
+					}
+					else
+					{
+						ToMenu(manager.gameObject.GetComponent<SharedLevelsMenu>());
+					}
 				}
 				else if(GetText("CLOSE") == "Continue") {
 					ToMenu(manager.gameObject.GetComponent<MainMenu>());

@@ -136,7 +136,7 @@ public class RateTagPopup : Menu
 					tags[currentTag].transform.position = (vertIter == 0 ? baseTagPositionRow1 : baseTagPositionRow2) +
 						new Vector3(
 							(float)(((float)tags[currentTag].transform.localScale.x) * 0.5f * GlobalData.INGAME_TILE_SIZE.x),
-							-(((float)tags[currentTag].transform.localScale.y) * GlobalData.INGAME_TILE_SIZE.y * vertIter + tagOffset),
+							-((((float)tags[currentTag].transform.localScale.y) * GlobalData.INGAME_TILE_SIZE.y + tagOffset) * vertIter + tagOffset),
 							0.0f);
 				}
 				else

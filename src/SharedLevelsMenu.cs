@@ -277,9 +277,12 @@ public class SharedLevelsMenu : Menu {
                 arrowRight.Disable();
             } else {
                 arrowRight.Enable();
-                numLevels += 10;
-                // Example: numLevels 20 with a 5x2 grid gives CeilToInt(20 / 10) = 2 pages.
-                numPages = Mathf.CeilToInt((float) numLevels/(float) (numHorizontal*numVertical));
+                // Only a full last page adds a page; reloading an earlier one does not.
+                if (currentPage == numPages - 1) {
+                    numLevels += 10;
+                    // Example: numLevels 20 with a 5x2 grid gives CeilToInt(20 / 10) = 2 pages.
+                    numPages = Mathf.CeilToInt((float) numLevels/(float) (numHorizontal*numVertical));
+                }
             }
         } else {
             UpdateText("Rating", string.Empty);
@@ -458,6 +461,10 @@ public class SharedLevelsMenu : Menu {
                             previousClicked = levelClicked;
                         }
                         levelClicked = LevelClicked();
+                        // A click that picks no level keeps the one the preview shows.
+                        if (levelClicked == -1 || levels == null || levels[levelClicked] == null) {
+                            levelClicked = previousClicked;
+                        }
                         if (levels != null && levelClicked != -1 && levelClicked < numLevels && levelClicked != previousClicked) {
                             UpdatePreview(levels[levelClicked]);
                         }

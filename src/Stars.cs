@@ -110,7 +110,8 @@ public class Stars : MonoBehaviour
     /// </summary>
     public void UpdateBounds()
     {
-        bounds = new Bounds(transform.position, this.greyStarsQuad.transform.localScale * transform.localScale.x * GlobalData.INGAME_TILE_SIZE.x);
+        // All the stars, not the grey quad, whose width follows the rating and turns negative.
+        bounds = new Bounds(transform.position, new Vector3((float)GlobalData.NUM_STARS, 1f, 1f) * transform.localScale.x * GlobalData.INGAME_TILE_SIZE.x);
     }
 
     public void Reset()

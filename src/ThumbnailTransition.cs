@@ -51,6 +51,8 @@ public class ThumbnailTransition : MonoBehaviour
 
         pageEnabled = false;
         pageDisabled = false;
+        // Each fade-out starts from full alpha.
+        currentAlpha = 1f;
 
         Reset();
 

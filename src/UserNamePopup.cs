@@ -155,12 +155,12 @@ public class UserNamePopup : Menu
 		// Waits for the request to finish without blocking the frame loop.
 		yield return _www;
 		
-		if (_www.error == null) 
+		int count;
+		if (_www.error == null && int.TryParse (_www.text, out count)) 
 		{
 			// The server replies with a count; 1 or more means taken. A reply that is not an
-			// integer makes int.Parse throw, and then verifyingName stays true and the buttons
-			// stay disabled.
-			if (int.Parse (_www.text) >= 1)
+			// integer is handled as a failed request below.
+			if (count >= 1)
 			{
 				UpdateText ("EXISTS", Color.red);
 				UpdateText ("EXISTS", "Already exists!");
@@ -192,8 +192,8 @@ public class UserNamePopup : Menu
 		{
 			Debug.LogError (_www.error);
 			
-			// On a network error the input stays blocked, and control passes to the error popup
-			// instead.
+			// On a network error or a reply that is not a count the input stays blocked, and
+			// control passes to the error popup instead.
 			manager.CurrentPopup = (ErrorPopup)GetComponent<ErrorPopup>();
 			((ErrorPopup)manager.CurrentPopup).SetError(ErrorPopup.Error.PUBLISH_FAILED);
 			manager.CurrentPopup.Enable();
@@ -241,9 +241,10 @@ public class UserNamePopup : Menu
             }
             else if (( c == "\n"[0]) || (c == "\r"[0]))
             {
-                // Enter or Return submits like the Enter button; verifyingName then blocks further
-                // input from the next frame.
+                // Enter or Return submits like the Enter button; the rest of this frame's keys are
+                // dropped and verifyingName blocks further input from the next frame.
                 CheckUserName();
+                break;
             }
             else if (c == "'"[0] || c == "\""[0] || c == "\\"[0] || c == "/"[0]) // At least ' does not work on server, so don't allow it.
             {

@@ -92,10 +92,15 @@ public class GameplayTests
 	[Fact]
 	public void LevelCompletePopupOpensWhenTheLastRingIsCollected()
 	{
-		// One tap turns the rotator, which then sends the ball down to the ring.
+		// One tap turns the rotator, which then sends the ball down to the ring; paused and resumed on the way, the win still
+		// plays a victory sound.
 		GameRun game = StartLevel(1);
 		Tap(game, Field, 1f);
-		Tap(game, Field, 4.5f);
+		game.Do("click pause", "click CONTINUE");
+		Tap(game, Field, 0.1f);
+		game.RunUntil(() => GameManager.Instance.PopupTimer.GetStart(), 5f);
+		Assert.Contains(game.Sounds(), sound => sound.StartsWith("Victory"));
+		game.Do("wait 2");
 
 		Assert.Equal("LevelCompletePopup", MenuManager.Instance.CurrentPopupName);
 		Assert.Equal("\"Level cleared!\"", Content(game, "CLEARED"));

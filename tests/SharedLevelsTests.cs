@@ -112,7 +112,8 @@ public class SharedLevelsTests
 
 		game.Do("click Splash", "wait 1", "click Shared", "wait 1");
 		Assert.Equal("Fetched", Text(game, "LevelName"));
-		game.Do("click playIcon", "wait 2");
+		// A click on empty space keeps the previewed level to play.
+		game.Do("click 60 240", "click playIcon", "wait 2");
 
 		Assert.Equal("InGameMenu", MenuManager.Instance.CurrentMenuName);
 		Assert.Equal(code, LevelData.CurrentServerLevel.LevelID);
