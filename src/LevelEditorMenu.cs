@@ -1050,6 +1050,8 @@ public class LevelEditorMenu : Menu
 		if (this.newObject && _levelObject == this.selectedObject)
 		{
 			this.DeleteNewObject(_levelObject);
+			this.newObject = false;
+			this.newIndex = 0;
 		}
 		else if (_entityObject.Type == Entity.EntityType.PLAYER || (_entityObject.Type == Entity.EntityType.RING && GameManager.Instance.RingsLeft <= 1))
 		{
@@ -1190,8 +1192,6 @@ public class LevelEditorMenu : Menu
 		
 		GameObject.Destroy(_levelObject);
 		this.ClearSelection();
-		this.newObject = false;
-		this.newIndex = 0;
 	}
 	
 	/// <summary>
