@@ -436,7 +436,7 @@ public class ASDatabase : MonoBehaviour {
 
 	// Success method of rated check
 	private void RatedLevelSuccess(string data) {
-		((ServerLevel)LevelData.CurrentServerLevel).LevelRated = HandleData.StringToBool(((ServerLevel)LevelData.CurrentServerLevel).LevelRated, data);
+		LevelData.CurrentServerLevel.LevelRated = HandleData.StringToBool(LevelData.CurrentServerLevel.LevelRated, data);
 	}
 
 	// Failed method of rated check

@@ -9,6 +9,6 @@ public class AutoDestruct : MonoBehaviour
     private void Update()
     {
         if (this.transform.childCount <= 0)
-            Object.Destroy((Object)this.gameObject);
+            Object.Destroy(this.gameObject);
     }
 }

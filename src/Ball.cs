@@ -672,7 +672,7 @@ public class Ball : MonoBehaviour
                                     // At the ball cap the splitter acts as a plain bounce.
                                     if (GameManager.Instance.BallObjects.Count < GlobalData.MAX_ACTIVE_BALLS)
                                     {
-                                        newBall = (GameObject)Instantiate(LevelData.LevelPrefabs[(int)GlobalData.EDITOR_BALL]);
+                                        newBall = (GameObject)Instantiate(LevelData.LevelPrefabs[GlobalData.EDITOR_BALL]);
                                         newBall.GetComponent<Entity>().CurrentDirection = entityComponent.CurrentDirection;
                                         newBall.transform.position = obj.transform.position;
 
@@ -953,7 +953,7 @@ public class Ball : MonoBehaviour
         // Adding 2 and then subtracting 4 when above 3 keeps the value in 0..3, e.g. WEST (3) + 2
         // = 5, which becomes 1 (EAST). This relies on NORTH, EAST, SOUTH and WEST being 0..3 in
         // clockwise order.
-        entityComponent.CurrentDirection = (Entity.Direction)entityComponent.CurrentDirection + 2;
+        entityComponent.CurrentDirection = entityComponent.CurrentDirection + 2;
 
         if ((int)entityComponent.CurrentDirection > 3)
         {
@@ -967,7 +967,7 @@ public class Ball : MonoBehaviour
     {
         // Stepping below 0 wraps to WEST, so turning left from NORTH gives WEST rather than an
         // out-of-range enum value.
-        entityComponent.CurrentDirection = (Entity.Direction)entityComponent.CurrentDirection - 1;
+        entityComponent.CurrentDirection = entityComponent.CurrentDirection - 1;
 
         if ((int)entityComponent.CurrentDirection < 0)
         {
@@ -979,7 +979,7 @@ public class Ball : MonoBehaviour
     public void TurnRight()
     {
         // Stepping above 3 wraps to NORTH, so turning right from WEST gives NORTH.
-        entityComponent.CurrentDirection = (Entity.Direction)entityComponent.CurrentDirection + 1;
+        entityComponent.CurrentDirection = entityComponent.CurrentDirection + 1;
 
         if ((int)entityComponent.CurrentDirection > 3)
         {

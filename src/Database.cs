@@ -439,7 +439,7 @@ public class Database : MonoBehaviour {
 		yield return _www;
 		
 		if (_www.error == null) {
-			((ServerLevel)LevelData.CurrentServerLevel).LevelRated = bool.Parse(_www.text);
+			LevelData.CurrentServerLevel.LevelRated = bool.Parse(_www.text);
 		} else {
 			Debug.LogError(_www.error);
 		}

@@ -165,10 +165,10 @@ public static class GUIItem
 		// Centre of the leftmost tile in the parent's unscaled space. Example: horizontal 4, tile
 		// width 1, horizontalScale 2 gives -4*0.5*0.5 + 0.25 = -0.75, so tile centres fall at
 		// -0.75, -0.25, 0.25 and 0.75.
-		hStartPosition = -(float)(horizontal)*0.5f*((float)GlobalData.INGAME_TILE_SIZE.x/horizontalScale) + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale*0.5f;
+		hStartPosition = -(float)(horizontal)*0.5f*(GlobalData.INGAME_TILE_SIZE.x/horizontalScale) + GlobalData.INGAME_TILE_SIZE.x/horizontalScale*0.5f;
 		// Centre of the top tile, the mirror of hStartPosition on the y axis. A positive value is
 		// the upper edge because y grows upward.
-		vStartPosition = (float)(vertical)*0.5f*((float)GlobalData.INGAME_TILE_SIZE.y/verticalScale) - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale*0.5f;
+		vStartPosition = (float)(vertical)*0.5f*(GlobalData.INGAME_TILE_SIZE.y/verticalScale) - GlobalData.INGAME_TILE_SIZE.y/verticalScale*0.5f;
 
 		// The parent is scaled after this, so every child offset and scale below is divided by
 		// horizontalScale or verticalScale to cancel the parent's scale.
@@ -177,7 +177,7 @@ public static class GUIItem
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 		// The top edge sits one tile above the top tile row. The -0.25 z puts border pieces in
 		// front of the parent quad.
-		tempChild.InitChild(parent.transform, "hori_line", blockS[normal], new Vector3(0.0f, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "hori_line", blockS[normal], new Vector3(0.0f, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0)
 		{
 			tempChild.HighlightMaterial = blockS[click];
@@ -191,41 +191,41 @@ public static class GUIItem
 		tempChild.transform.Rotate(0.0f, 0.0f, 90.0f);
 		// The axes swap after the rotation, so x is divided by verticalScale and y carries the
 		// horizontal length in tiles.
-		tempChild.transform.localScale = new Vector3(1.0f/(float)verticalScale, 1.0f/(float)horizontalScale*horizontal, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/verticalScale, 1.0f/horizontalScale*horizontal, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)horizontal);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 		// Edge pieces sit one tile outside the tile rows. -hStartPosition is the rightmost tile
 		// centre, so this line is one tile to its right.
-		tempChild.InitChild(parent.transform, "vert_line", blockS[normal], new Vector3(-hStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, 0.0f, -0.25f));
+		tempChild.InitChild(parent.transform, "vert_line", blockS[normal], new Vector3(-hStartPosition + GlobalData.INGAME_TILE_SIZE.x/horizontalScale, 0.0f, -0.25f));
 		if(click >= 0)
 		{
 			tempChild.HighlightMaterial = blockS[click];
 			tempChild.HighMaterial.mainTextureScale = new Vector2(1.0f, (float)vertical);
 		}
-		tempChild.transform.localScale = new Vector3(1.0f/(float)horizontalScale, 1.0f/(float)verticalScale*vertical, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/horizontalScale, 1.0f/verticalScale*vertical, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)vertical);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 		// The opposite side uses the blockSL texture instead of a rotated blockS, so the two
 		// vertical edges can be drawn differently.
-		tempChild.InitChild(parent.transform, "vert_line", blockSL[normal], new Vector3(hStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, 0.0f, -0.25f));
+		tempChild.InitChild(parent.transform, "vert_line", blockSL[normal], new Vector3(hStartPosition - GlobalData.INGAME_TILE_SIZE.x/horizontalScale, 0.0f, -0.25f));
 		if(click >= 0)
 		{
 			tempChild.HighlightMaterial = blockSL[click];
 			tempChild.HighMaterial.mainTextureScale = new Vector2(1.0f, (float)vertical);
 		}
-		tempChild.transform.localScale = new Vector3(1.0f/(float)horizontalScale, 1.0f/(float)verticalScale*vertical, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/horizontalScale, 1.0f/verticalScale*vertical, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)vertical);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 		// A tab has no lower edge or lower corners, so its bottom stays open toward the panel it
 		// belongs to.
-		tempChild.InitChild(parent.transform, "crnr_ul", blockUL[normal], new Vector3(-hStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "crnr_ul", blockUL[normal], new Vector3(-hStartPosition + GlobalData.INGAME_TILE_SIZE.x/horizontalScale, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0) tempChild.HighlightMaterial = blockUL[click];
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "crnr_ur", blockUR[normal], new Vector3(hStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "crnr_ur", blockUR[normal], new Vector3(hStartPosition - GlobalData.INGAME_TILE_SIZE.x/horizontalScale, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0) tempChild.HighlightMaterial = blockUR[click];
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
@@ -260,47 +260,47 @@ public static class GUIItem
 	static public void AddRectangle(int horizontal, int vertical, GameObject parent, float horizontalScale, float verticalScale, int normal, int click)
 	{
 		parent.GetComponent<GUIQuad>().Material.SetColor("_TintColor", NO_COLOR);
-		hStartPosition = -(float)(horizontal)*0.5f*((float)GlobalData.INGAME_TILE_SIZE.x/horizontalScale) + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale*0.5f;
-		vStartPosition = (float)(vertical)*0.5f*((float)GlobalData.INGAME_TILE_SIZE.y/verticalScale) - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale*0.5f;
+		hStartPosition = -(float)(horizontal)*0.5f*(GlobalData.INGAME_TILE_SIZE.x/horizontalScale) + GlobalData.INGAME_TILE_SIZE.x/horizontalScale*0.5f;
+		vStartPosition = (float)(vertical)*0.5f*(GlobalData.INGAME_TILE_SIZE.y/verticalScale) - GlobalData.INGAME_TILE_SIZE.y/verticalScale*0.5f;
 		
 		parent.GetComponent<GUIQuad>().SetBoundsScale(new Vector3(horizontalScale, verticalScale, 1.0f));
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "hori_line", blockS[normal], new Vector3(0.0f, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "hori_line", blockS[normal], new Vector3(0.0f, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0)
 		{
 			tempChild.HighlightMaterial = blockS[click];
 			tempChild.HighMaterial.mainTextureScale = new Vector2(1.0f, (float)horizontal);
 		}
 		tempChild.transform.Rotate(0.0f, 0.0f, 90.0f);
-		tempChild.transform.localScale = new Vector3(1.0f/(float)verticalScale, 1.0f/(float)horizontalScale*horizontal, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/verticalScale, 1.0f/horizontalScale*horizontal, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)horizontal);
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 		// The bottom edge is the same vertical piece turned -90 degrees, so its texture faces the
 		// opposite way from the top edge.
-		tempChild.InitChild(parent.transform, "hori_line", blockS[normal], new Vector3(0.0f, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "hori_line", blockS[normal], new Vector3(0.0f, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0)
 		{
 			tempChild.HighlightMaterial = blockS[click];
 			tempChild.HighMaterial.mainTextureScale = new Vector2(1.0f, (float)horizontal);
 		}
 		tempChild.transform.Rotate(0.0f, 0.0f, -90.0f);
-		tempChild.transform.localScale = new Vector3(1.0f/(float)verticalScale, 1.0f/(float)horizontalScale*horizontal, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/verticalScale, 1.0f/horizontalScale*horizontal, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)horizontal);
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "vert_line", blockS[normal], new Vector3(-hStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, 0.0f, -0.25f));
+		tempChild.InitChild(parent.transform, "vert_line", blockS[normal], new Vector3(-hStartPosition + GlobalData.INGAME_TILE_SIZE.x/horizontalScale, 0.0f, -0.25f));
 		if(click >= 0)
 		{
 			tempChild.HighlightMaterial = blockS[click];
 			tempChild.HighMaterial.mainTextureScale = new Vector2(1.0f, (float)vertical);
 		}
-		tempChild.transform.localScale = new Vector3(1.0f/(float)horizontalScale, 1.0f/(float)verticalScale*vertical, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/horizontalScale, 1.0f/verticalScale*vertical, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)vertical);
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "vert_line", blockS[normal], new Vector3(hStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, 0.0f, -0.25f));
+		tempChild.InitChild(parent.transform, "vert_line", blockS[normal], new Vector3(hStartPosition - GlobalData.INGAME_TILE_SIZE.x/horizontalScale, 0.0f, -0.25f));
 		if(click >= 0)
 		{
 			tempChild.HighlightMaterial = blockS[click];
@@ -308,32 +308,32 @@ public static class GUIItem
 		}
 		// The right edge is turned 180 degrees so the one blockS texture mirrors the left edge.
 		tempChild.transform.Rotate(0.0f, 0.0f, 180.0f);
-		tempChild.transform.localScale = new Vector3(1.0f/(float)horizontalScale, 1.0f/(float)verticalScale*vertical, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/horizontalScale, 1.0f/verticalScale*vertical, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)vertical);
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "crnr_ul", blockUL[normal], new Vector3(-hStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "crnr_ul", blockUL[normal], new Vector3(-hStartPosition + GlobalData.INGAME_TILE_SIZE.x/horizontalScale, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0) tempChild.HighlightMaterial = blockUL[click];
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 		// All four corners reuse blockUL and rely on rotation: 90 for upper right, -90 for lower
 		// left, 180 for lower right.
-		tempChild.InitChild(parent.transform, "crnr_ur", blockUL[normal], new Vector3(hStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "crnr_ur", blockUL[normal], new Vector3(hStartPosition - GlobalData.INGAME_TILE_SIZE.x/horizontalScale, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0) tempChild.HighlightMaterial = blockUL[click];
 		tempChild.transform.Rotate(0.0f, 0.0f, 90.0f);
 		// After a 90 or -90 degree turn the parent's axes are swapped, so x is divided by
 		// verticalScale and y by horizontalScale. The 180-degree corner needs no swap and keeps
 		// the prefab's own scale.
-		tempChild.transform.localScale = new Vector3(1.0f/(float)verticalScale, 1.0f/(float)horizontalScale, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/verticalScale, 1.0f/horizontalScale, 1.0f);
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "crnr_ll", blockUL[normal], new Vector3(-hStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "crnr_ll", blockUL[normal], new Vector3(-hStartPosition + GlobalData.INGAME_TILE_SIZE.x/horizontalScale, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0) tempChild.HighlightMaterial = blockUL[click];
 		tempChild.transform.Rotate(0.0f, 0.0f, -90.0f);
-		tempChild.transform.localScale = new Vector3(1.0f/(float)verticalScale, 1.0f/(float)horizontalScale, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/verticalScale, 1.0f/horizontalScale, 1.0f);
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "crnr_lr", blockUL[normal], new Vector3(hStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "crnr_lr", blockUL[normal], new Vector3(hStartPosition - GlobalData.INGAME_TILE_SIZE.x/horizontalScale, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0) tempChild.HighlightMaterial = blockUL[click];
 		tempChild.transform.Rotate(0.0f, 0.0f, 180.0f);
 
@@ -356,11 +356,11 @@ public static class GUIItem
 			tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 			// Only set 3 gets the hatching decorations, which are shifted 0.14 and 0.18 inward
 			// from the corner positions.
-			tempChild.InitChild(parent.transform, "hatching_ul", hatchingUL, new Vector3(-hStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale - 0.14f, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale - 0.18f, -0.25f));
+			tempChild.InitChild(parent.transform, "hatching_ul", hatchingUL, new Vector3(-hStartPosition + GlobalData.INGAME_TILE_SIZE.x/horizontalScale - 0.14f, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale - 0.18f, -0.25f));
 			tempChild.transform.localScale = new Vector3(3.0f, 3.0f, 1.0f);
 
 			tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-			tempChild.InitChild(parent.transform, "hatching_lr", hatchingLR, new Vector3(hStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale + 0.14f, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale + 0.18f, -0.25f));
+			tempChild.InitChild(parent.transform, "hatching_lr", hatchingLR, new Vector3(hStartPosition - GlobalData.INGAME_TILE_SIZE.x/horizontalScale + 0.14f, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale + 0.18f, -0.25f));
 			tempChild.transform.localScale = new Vector3(3.0f, 3.0f, 1.0f);
 		}
 		else tempChild.transform.localScale = new Vector3(horizontal/horizontalScale, vertical/verticalScale, 1.0f);
@@ -378,69 +378,69 @@ public static class GUIItem
 	{
 		parent.GetComponent<GUIQuad>().SoundEffect = "ItemPress";
 
-		hStartPosition = -(float)(horizontal)*0.5f*((float)GlobalData.INGAME_TILE_SIZE.x/horizontalScale) + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale*0.5f;
-		vStartPosition = (float)(vertical)*0.5f*((float)GlobalData.INGAME_TILE_SIZE.y/verticalScale) - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale*0.5f;
+		hStartPosition = -(float)(horizontal)*0.5f*(GlobalData.INGAME_TILE_SIZE.x/horizontalScale) + GlobalData.INGAME_TILE_SIZE.x/horizontalScale*0.5f;
+		vStartPosition = (float)(vertical)*0.5f*(GlobalData.INGAME_TILE_SIZE.y/verticalScale) - GlobalData.INGAME_TILE_SIZE.y/verticalScale*0.5f;
 		
 		parent.GetComponent<GUIQuad>().SetBoundsScale(new Vector3(horizontalScale, verticalScale, 1.0f));
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "hori_line", blockS[normal], new Vector3(0.0f, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "hori_line", blockS[normal], new Vector3(0.0f, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0)
 		{
 			tempChild.HighlightMaterial = blockS[click];
 			tempChild.HighMaterial.mainTextureScale = new Vector2(1.0f, (float)horizontal);
 		}
 		tempChild.transform.Rotate(0.0f, 0.0f, 90.0f);
-		tempChild.transform.localScale = new Vector3(1.0f/(float)verticalScale, 1.0f/(float)horizontalScale*horizontal, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/verticalScale, 1.0f/horizontalScale*horizontal, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)horizontal);
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 		// The bottom edge uses blockSL with the same 90-degree turn as the top edge, not a -90
 		// turn. The texture itself provides the second side.
-		tempChild.InitChild(parent.transform, "hori_line", blockSL[normal], new Vector3(0.0f, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "hori_line", blockSL[normal], new Vector3(0.0f, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0)
 		{
 			tempChild.HighlightMaterial = blockSL[click];
 			tempChild.HighMaterial.mainTextureScale = new Vector2(1.0f, (float)horizontal);
 		}
 		tempChild.transform.Rotate(0.0f, 0.0f, 90.0f);
-		tempChild.transform.localScale = new Vector3(1.0f/(float)verticalScale, 1.0f/(float)horizontalScale*horizontal, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/verticalScale, 1.0f/horizontalScale*horizontal, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)horizontal);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "vert_line", blockS[normal], new Vector3(-hStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, 0.0f, -0.25f));
+		tempChild.InitChild(parent.transform, "vert_line", blockS[normal], new Vector3(-hStartPosition + GlobalData.INGAME_TILE_SIZE.x/horizontalScale, 0.0f, -0.25f));
 		if(click >= 0)
 		{
 			tempChild.HighlightMaterial = blockS[click];
 			tempChild.HighMaterial.mainTextureScale = new Vector2(1.0f, (float)vertical);
 		}
-		tempChild.transform.localScale = new Vector3(1.0f/(float)horizontalScale, 1.0f/(float)verticalScale*vertical, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/horizontalScale, 1.0f/verticalScale*vertical, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)vertical);
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "vert_line", blockSL[normal], new Vector3(hStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, 0.0f, -0.25f));
+		tempChild.InitChild(parent.transform, "vert_line", blockSL[normal], new Vector3(hStartPosition - GlobalData.INGAME_TILE_SIZE.x/horizontalScale, 0.0f, -0.25f));
 		if(click >= 0)
 		{
 			tempChild.HighlightMaterial = blockSL[click];
 			tempChild.HighMaterial.mainTextureScale = new Vector2(1.0f, (float)vertical);
 		}
-		tempChild.transform.localScale = new Vector3(1.0f/(float)horizontalScale, 1.0f/(float)verticalScale*vertical, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/horizontalScale, 1.0f/verticalScale*vertical, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)vertical);
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "crnr_ul", blockUL[normal], new Vector3(-hStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "crnr_ul", blockUL[normal], new Vector3(-hStartPosition + GlobalData.INGAME_TILE_SIZE.x/horizontalScale, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0) tempChild.HighlightMaterial = blockUL[click];
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "crnr_ur", blockUR[normal], new Vector3(hStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "crnr_ur", blockUR[normal], new Vector3(hStartPosition - GlobalData.INGAME_TILE_SIZE.x/horizontalScale, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0) tempChild.HighlightMaterial = blockUR[click];
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "crnr_ll", blockLL[normal], new Vector3(-hStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "crnr_ll", blockLL[normal], new Vector3(-hStartPosition + GlobalData.INGAME_TILE_SIZE.x/horizontalScale, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0) tempChild.HighlightMaterial = blockLL[click];
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(parent.transform, "crnr_lr", blockLR[normal], new Vector3(hStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(parent.transform, "crnr_lr", blockLR[normal], new Vector3(hStartPosition - GlobalData.INGAME_TILE_SIZE.x/horizontalScale, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		if(click >= 0) tempChild.HighlightMaterial = blockLR[click];
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
@@ -524,33 +524,33 @@ public static class GUIItem
 		// A depth of -2 applies to the root and, through parenting, to the whole panel.
 		tempQuad.Depth = -2.0f;
 
-		hStartPosition = -(float)(horizontal)*0.5f*((float)GlobalData.INGAME_TILE_SIZE.x/horizontalScale) + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale*0.5f;
-		vStartPosition = (float)(vertical)*0.5f*((float)GlobalData.INGAME_TILE_SIZE.y/verticalScale) - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale*0.5f;
+		hStartPosition = -(float)(horizontal)*0.5f*(GlobalData.INGAME_TILE_SIZE.x/horizontalScale) + GlobalData.INGAME_TILE_SIZE.x/horizontalScale*0.5f;
+		vStartPosition = (float)(vertical)*0.5f*(GlobalData.INGAME_TILE_SIZE.y/verticalScale) - GlobalData.INGAME_TILE_SIZE.y/verticalScale*0.5f;
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(tempQuad.transform, "hori_line", blockS[normal], new Vector3(0.8f, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(tempQuad.transform, "hori_line", blockS[normal], new Vector3(0.8f, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		tempChild.transform.Rotate(0.0f, 0.0f, 90.0f);
 		// The edges are two tiles longer than the body. Their tiling of horizontal-3 comes out as
 		// zero or negative when horizontal is 3 or less.
-		tempChild.transform.localScale = new Vector3(1.0f/(float)verticalScale, 1.0f/(float)horizontalScale*(horizontal+2), 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/verticalScale, 1.0f/horizontalScale*(horizontal+2), 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)(horizontal-3));
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(tempQuad.transform, "hori_line", blockS[normal], new Vector3(0.8f, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(tempQuad.transform, "hori_line", blockS[normal], new Vector3(0.8f, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		tempChild.transform.Rotate(0.0f, 0.0f, -90.0f);
-		tempChild.transform.localScale = new Vector3(1.0f/(float)verticalScale, 1.0f/(float)horizontalScale*(horizontal+2), 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/verticalScale, 1.0f/horizontalScale*(horizontal+2), 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)(horizontal-3));
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 		tempChild.InitChild(tempQuad.transform, "vert_line", blockS[normal], new Vector3(3.5f, 0.0f, -0.25f));
-		tempChild.transform.localScale = new Vector3(1.0f/(float)horizontalScale, 1.0f/(float)verticalScale*vertical, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/horizontalScale, 1.0f/verticalScale*vertical, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)vertical);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(tempQuad.transform, "crnr_ul", blockUL[normal], new Vector3(3.5f, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(tempQuad.transform, "crnr_ul", blockUL[normal], new Vector3(3.5f, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(tempQuad.transform, "crnr_ll", blockUL[normal], new Vector3(3.5f, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(tempQuad.transform, "crnr_ll", blockUL[normal], new Vector3(3.5f, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		tempChild.transform.Rotate(0.0f, 0.0f, -90.0f);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
@@ -562,25 +562,25 @@ public static class GUIItem
 		tempChild.Material.mainTextureScale = new Vector2(tempChild.transform.localScale.x/8.0f, tempChild.transform.localScale.y/8.0f);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(tempQuad.transform, "hatching_ul", hatchingUL, new Vector3(-hStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale + 0.84f, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale - 0.18f, -0.25f));
+		tempChild.InitChild(tempQuad.transform, "hatching_ul", hatchingUL, new Vector3(-hStartPosition + GlobalData.INGAME_TILE_SIZE.x/horizontalScale + 0.84f, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale - 0.18f, -0.25f));
 		tempChild.transform.localScale = new Vector3(3.0f, 3.0f, 1.0f);	
 		
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(tempQuad.transform, "hatching_lr", hatchingLR, new Vector3(hStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.x)/horizontalScale + 0.9f, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale + 0.18f, -0.25f));
+		tempChild.InitChild(tempQuad.transform, "hatching_lr", hatchingLR, new Vector3(hStartPosition - GlobalData.INGAME_TILE_SIZE.x/horizontalScale + 0.9f, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale + 0.18f, -0.25f));
 		tempChild.transform.localScale = new Vector3(3.0f, 3.0f, 1.0f);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 		// The arrow section always uses set 2 (full), whatever normal is. It is 4.5 units wide
 		// with 3 texture repeats.
-		tempChild.InitChild(tempQuad.transform, "hori_line_arrow", blockS[2], new Vector3(-2.25f, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(tempQuad.transform, "hori_line_arrow", blockS[2], new Vector3(-2.25f, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		tempChild.transform.Rotate(0.0f, 0.0f, 90.0f);
-		tempChild.transform.localScale = new Vector3(1.0f/(float)verticalScale, 1.0f/(float)horizontalScale*4.5f, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/verticalScale, 1.0f/horizontalScale*4.5f, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, 3.0f);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(tempQuad.transform, "hori_line_arrow", blockS[2], new Vector3(-2.25f, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(tempQuad.transform, "hori_line_arrow", blockS[2], new Vector3(-2.25f, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		tempChild.transform.Rotate(0.0f, 0.0f, -90.0f);
-		tempChild.transform.localScale = new Vector3(1.0f/(float)verticalScale, 1.0f/(float)horizontalScale*4.5f, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/verticalScale, 1.0f/horizontalScale*4.5f, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, 3.0f);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
@@ -592,17 +592,17 @@ public static class GUIItem
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 		// The arrow section's left corners reuse blockUL, turned 90 and 180 degrees. This follows
 		// the same rotation scheme as AddRectangle.
-		tempChild.InitChild(tempQuad.transform, "crnr_ur", blockUL[2], new Vector3(-2.8f, vStartPosition + (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(tempQuad.transform, "crnr_ur", blockUL[2], new Vector3(-2.8f, vStartPosition + GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		tempChild.transform.Rotate(0.0f, 0.0f, 90.0f);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
-		tempChild.InitChild(tempQuad.transform, "crnr_lr", blockUL[2], new Vector3(-2.8f, -vStartPosition - (float)(GlobalData.INGAME_TILE_SIZE.y)/verticalScale, -0.25f));
+		tempChild.InitChild(tempQuad.transform, "crnr_lr", blockUL[2], new Vector3(-2.8f, -vStartPosition - GlobalData.INGAME_TILE_SIZE.y/verticalScale, -0.25f));
 		tempChild.transform.Rotate(0.0f, 0.0f, 180.0f);
 
 		tempChild = (MonoBehaviour.Instantiate(quadPrefab) as GameObject).GetComponent<GUIQuad>();
 		tempChild.InitChild(tempQuad.transform, "vert_line", blockS[2], new Vector3(-2.8f, 0.0f, -0.25f));
 		tempChild.transform.Rotate(0.0f, 0.0f, 180.0f);
-		tempChild.transform.localScale = new Vector3(1.0f/(float)horizontalScale, 1.0f/(float)verticalScale*vertical, 1.0f);
+		tempChild.transform.localScale = new Vector3(1.0f/horizontalScale, 1.0f/verticalScale*vertical, 1.0f);
 		tempChild.GetComponent<GUIQuad>().Material.mainTextureScale = new Vector2(1.0f, (float)vertical);
 
 		return tempQuad;

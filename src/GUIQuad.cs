@@ -58,7 +58,7 @@ public class GUIQuad : MonoBehaviour
 	public Texture2D HighlightMaterial
 	{
 		set{ highlightMaterial = (Material)Instantiate(material);
-			 highlightMaterial.mainTexture = (Texture)value; }
+			 highlightMaterial.mainTexture = value; }
 	}
 
 	public int Index
@@ -89,14 +89,14 @@ public class GUIQuad : MonoBehaviour
 	public void Init(Transform parent, string quadName, Texture2D texture, Vector3 position)
 	{
 		Init(parent, quadName, position);
-		material.mainTexture = (Texture)texture;
+		material.mainTexture = texture;
 	}
 
     // added it to the list @index
     public void Init(Transform parent, string quadName, Texture2D texture, Vector3 position, List<GUIQuad> objectList, int _index)
     {
         Init(parent, quadName, position);
-        material.mainTexture = (Texture)texture;
+        material.mainTexture = texture;
         objectList.Add(this);
         index = _index;
     }
@@ -105,7 +105,7 @@ public class GUIQuad : MonoBehaviour
 	public void InitChild(Transform parent, string quadName, Texture2D texture, Vector3 position)
 	{
 		Init(parent, quadName, position);
-		material.mainTexture = (Texture)texture;
+		material.mainTexture = texture;
 	}
 
     // default init
@@ -141,7 +141,7 @@ public class GUIQuad : MonoBehaviour
         if (material == null)
 			material = this.transform.renderer.material;
 
-        material.mainTexture = (Texture)texture;
+        material.mainTexture = texture;
     }
     public void SetScale(Vector3 scale)
     {
@@ -172,7 +172,7 @@ public class GUIQuad : MonoBehaviour
         tempChild.transform.localScale *= scaleFactor;
 
         // set texture to child root
-        tempChild.renderer.material.mainTexture = (Texture)texture;
+        tempChild.renderer.material.mainTexture = texture;
 
         // reset localPosition
         tempChild.transform.localPosition = Vector3.zero;
@@ -186,7 +186,7 @@ public class GUIQuad : MonoBehaviour
         tempChild.transform.localScale *= scaleFactor;
 
         // set texture to child root
-        tempChild.renderer.material.mainTexture = (Texture)texture;
+        tempChild.renderer.material.mainTexture = texture;
 
         // reset localPosition
         tempChild.transform.localPosition = new Vector3(0f, 0f, depthOffset);
@@ -203,7 +203,7 @@ public class GUIQuad : MonoBehaviour
 		tempChild.transform.localScale *= scaleFactor;
 		
 		// set texture to child root
-		tempChild.renderer.material.mainTexture = (Texture)texture;
+		tempChild.renderer.material.mainTexture = texture;
 		
 		// reset localPosition
 		tempChild.transform.localPosition = new Vector3(0f, 0f, depthOffset);
@@ -218,7 +218,7 @@ public class GUIQuad : MonoBehaviour
         tempChild.transform.localScale *= scaleFactor;
 
         // set texture to child root
-        tempChild.renderer.material.mainTexture = (Texture)texture;
+        tempChild.renderer.material.mainTexture = texture;
 
         // reset localPosition
         tempChild.transform.localPosition = offset;
@@ -249,7 +249,7 @@ public class GUIQuad : MonoBehaviour
         tempChild.transform.localScale *= scaleFactor;
 
         // set texture to child root
-        tempChild.renderer.material.mainTexture = (Texture)texture;
+        tempChild.renderer.material.mainTexture = texture;
 
         // reset localPosition
         tempChild.transform.localPosition = offset;

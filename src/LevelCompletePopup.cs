@@ -74,7 +74,7 @@ public class LevelCompletePopup : Menu
         // The thumbnail frame is cut into 7 by 7 sides.
         horiImageSides = 7;
         vertImageSides = 7;
-        GUIQuads.Add(image = (GUIQuad)((GameObject)Instantiate(quadPrefab)).transform.GetComponent<GUIQuad>());
+        GUIQuads.Add(image = ((GameObject)Instantiate(quadPrefab)).transform.GetComponent<GUIQuad>());
         image.Init(levelCompletePopup.transform, "image", SetPositionMiddle(0.5f, 0.5f, 6, 9.2f / 2.0f, image));
         InitImageRectangle(image, popup.transform.position - new Vector3(1.525f, -0.925f, 0f), horiImageSides, vertImageSides, image.transform.localScale.x, image.transform.localScale.y);
         image.Depth = popupItemDepth;

@@ -210,7 +210,7 @@ public class LevelSelectMenu : Menu {
 
 					if(currentLevel < numLevels)
 					{
-						((GameObject) tempLevelQuad.transform.gameObject).transform.localScale = new Vector3(3f, 2.3f, 1f);
+						tempLevelQuad.transform.localScale = new Vector3(3f, 2.3f, 1f);
 						GUIItem.AddRectangleButton( horiSides, vertSides, tempLevelQuad.gameObject, 3f, 2.3f, 0, 3 );
 						tempLevelQuad.Init(parent, "thumbnail", LevelData.ThumbnailTextures[currentLevel],
 						       SetPositionMiddle((1 - horiWidth) * 0.5f + (numHorizontal > 1 ? horiWidth / (numHorizontal - 1f) : 0f) * (horiIter),
@@ -221,7 +221,7 @@ public class LevelSelectMenu : Menu {
 					}
 					else
 					{
-						((GameObject) tempLevelQuad.transform.gameObject).transform.localScale = new Vector3(4, 4, 1f);
+						tempLevelQuad.transform.localScale = new Vector3(4, 4, 1f);
 						GUIItem.AddRectangleButton( horiSides, vertSides, tempLevelQuad.gameObject, 4f, 4f, 0, 1 );
 						tempLevelQuad.Init(parent, "coming_soon", soon,
 						                    SetPositionMiddle((1 - horiWidth) * 0.5f + (numHorizontal > 1 ? horiWidth / (numHorizontal - 1f) : 0f) * (horiIter),

@@ -60,7 +60,7 @@ public class Line : MonoBehaviour
       lineRenderer.material = ( Material )Resources.Load( "Materials/Objects/line" );
       lineRenderer.SetWidth( 0.08f, 0.08f );
       
-      capStart = ( GameObject )Instantiate( LevelData.QuadPrefab ) as GameObject;
+      capStart = ( GameObject )Instantiate( LevelData.QuadPrefab );
       capStart.renderer.material = ( Material )Resources.Load( "Materials/Objects/line nub" );
       // Caps are parked far off screen while unused rather than disabled.
       capStart.transform.position = new Vector3( -100.0f, -100.0f, -100.0f );
@@ -69,7 +69,7 @@ public class Line : MonoBehaviour
       capStart.transform.parent = gameObject.transform;
       capStart.name = "capStart";
 
-      capEnd = ( GameObject )Instantiate( LevelData.QuadPrefab ) as GameObject;
+      capEnd = ( GameObject )Instantiate( LevelData.QuadPrefab );
       capEnd.renderer.material = ( Material )Resources.Load( "Materials/Objects/line nub" );
       capEnd.transform.position = new Vector3( -100.0f, -100.0f, -100.0f );
       capEnd.transform.eulerAngles = new Vector3( 0.0f, 180.0f, 0.0f );

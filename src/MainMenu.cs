@@ -53,18 +53,18 @@ public class MainMenu : Menu {
 		facebook.SoundEffect = "ButtonPress";
 		twitter.SoundEffect = "ButtonPress";
 
-		((GameObject) logo.transform.gameObject).transform.localScale *= GlobalData.AdsEnabled && GlobalData.isLiteVersion ? 8f : 10.5f;
-		((GameObject) crayon.transform.gameObject).transform.localScale *= 7.5f;
-		((GameObject) credits.transform.gameObject).transform.localScale *= 7f;
-		((GameObject) startGame.transform.gameObject).transform.localScale *= 11f;
-		((GameObject) sharedLevels.transform.gameObject).transform.localScale *= 9f;
-		((GameObject) createLevels.transform.gameObject).transform.localScale *= 9f;
+		logo.transform.localScale *= GlobalData.AdsEnabled && GlobalData.isLiteVersion ? 8f : 10.5f;
+		crayon.transform.localScale *= 7.5f;
+		credits.transform.localScale *= 7f;
+		startGame.transform.localScale *= 11f;
+		sharedLevels.transform.localScale *= 9f;
+		createLevels.transform.localScale *= 9f;
 		logo.Init(startMenu.transform, "Logo", SetPositionMiddle(0.5f, GlobalData.AdsEnabled && GlobalData.isLiteVersion ? 0.34f : 0.25f, 
-			       ((GameObject) logo.transform.gameObject).transform.localScale.x, ((GameObject) logo.transform.gameObject).transform.localScale.y, 
+			       logo.transform.localScale.x, logo.transform.localScale.y, 
 			       logo));
 		
 		crayon.Init(startMenu.transform, "Crayon", SetPositionMiddleLeft(0f, 0.34f, 
-		               ((GameObject) crayon.transform.gameObject).transform.localScale.x, ((GameObject) crayon.transform.gameObject).transform.localScale.y, 
+		               crayon.transform.localScale.x, crayon.transform.localScale.y, 
 		               crayon));
 		
 		facebook.Init(startMenu.transform, "Facebook", (Texture2D) Resources.Load("Textures/Menu/facebook"), 
@@ -83,22 +83,22 @@ public class MainMenu : Menu {
 		
 		credits.Init(startMenu.transform, "Credits", 
 			SetPositionBottomRight(1f, 1f, 
-		               ((GameObject) credits.transform.gameObject).transform.localScale.x, ((GameObject) credits.transform.gameObject).transform.localScale.y, 
+		               credits.transform.localScale.x, credits.transform.localScale.y, 
 		               credits));
 			
 		startGame.Init(startMenu.transform, "StartGame", 
 			SetPositionMiddle(0.5f, 0.7f, 
-		               ((GameObject) startGame.transform.gameObject).transform.localScale.x, ((GameObject) startGame.transform.gameObject).transform.localScale.y, 
+		               startGame.transform.localScale.x, startGame.transform.localScale.y, 
 		               startGame));
 		
 		sharedLevels.Init(startMenu.transform, "Shared",
 			SetPositionMiddle(0.22f, 0.65f, 
-		               ((GameObject) sharedLevels.transform.gameObject).transform.localScale.x, ((GameObject) sharedLevels.transform.gameObject).transform.localScale.y, 
+		               sharedLevels.transform.localScale.x, sharedLevels.transform.localScale.y, 
 		               sharedLevels));
 		
 		createLevels.Init(startMenu.transform, "Create",
 			SetPositionMiddle(0.77f, 0.58f, 
-		               ((GameObject) createLevels.transform.gameObject).transform.localScale.x, ((GameObject) createLevels.transform.gameObject).transform.localScale.y, 
+		               createLevels.transform.localScale.x, createLevels.transform.localScale.y, 
 		               createLevels));
 
 		// Shared and create buttons are anchored to the start button rather than the screen,

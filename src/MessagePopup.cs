@@ -124,7 +124,7 @@ public class MessagePopup : Menu
 		{
 			// close
 			if(close.MouseTouch(GetPositionFromMouse(
-			(Vector2)Input.mousePosition, errorPopupItemDepth)))
+			Input.mousePosition, errorPopupItemDepth)))
 			{
 				// The dialog's mode is read back from the button captions, so the captions set in
 				// the Init methods act as state and must stay in step with these checks.
@@ -152,7 +152,7 @@ public class MessagePopup : Menu
 			
 			// apply
 			if(apply.MouseTouch(GetPositionFromMouse(
-			(Vector2)Input.mousePosition, errorPopupItemDepth)))
+			Input.mousePosition, errorPopupItemDepth)))
 			{
 				if(GetText("APPLY") == "Post message")
 				{
@@ -191,7 +191,7 @@ public class MessagePopup : Menu
 			
 			// Unlock shared
 			if (unlockShared.MouseTouch(GetPositionFromMouse
-				((Vector2)Input.mousePosition, errorPopupItemDepth))) 
+				(Input.mousePosition, errorPopupItemDepth))) 
 			{
 				// The waiting popup is shown only when the store accepted the request; a rejected
 				// request leaves this dialog open.
@@ -203,7 +203,7 @@ public class MessagePopup : Menu
 			
 			// Restore unlocks
 			if (restoreUnlocks.MouseTouch(GetPositionFromMouse
-				((Vector2)Input.mousePosition, errorPopupItemDepth))) 
+				(Input.mousePosition, errorPopupItemDepth))) 
 			{
 				if (GameManager.Instance.InAppPurchaseSystem.RequestRestoreTransactions()){
 					MenuManager.Instance.CurrentPopup = MenuManager.Instance.gameObject.GetComponent<WaitingPopup>();

@@ -52,7 +52,7 @@ public class PausePopup : Menu
 		{
 			// close
 			if(close.MouseTouch(GetPositionFromMouse(
-			   (Vector2)Input.mousePosition, popupItemDepth)))
+			   Input.mousePosition, popupItemDepth)))
 			{
 				manager.CurrentPopup = null;
 				// A pause opened from the game over screen must go back to game over, not resume
@@ -68,7 +68,7 @@ public class PausePopup : Menu
 			
 			// music
 			if(music.MouseTouch(GetPositionFromMouse(
-			   (Vector2)Input.mousePosition, popupItemDepth)))
+			   Input.mousePosition, popupItemDepth)))
 			{
 				// The flag is flipped before MuteUnmute so the audio manager reads the new value,
 				// and HandleData keeps the choice.
@@ -81,7 +81,7 @@ public class PausePopup : Menu
 			
 			// sound
 			if(sound.MouseTouch(GetPositionFromMouse(
-			   (Vector2)Input.mousePosition, popupItemDepth)))
+			   Input.mousePosition, popupItemDepth)))
 			{
 				GlobalData.SoundEnabled = !GlobalData.SoundEnabled;
                 AudioManager.Instance.MuteUnmute();
@@ -92,7 +92,7 @@ public class PausePopup : Menu
 			
 			// quit
 			if(quit.MouseTouch(GetPositionFromMouse(
-			   (Vector2)Input.mousePosition, popupItemDepth)))
+			   Input.mousePosition, popupItemDepth)))
 			{
 				GameManager.Instance.CurrentGameState = GameManager.GameState.MENU;
 				

@@ -103,7 +103,7 @@ public class PublishPopup : Menu
 		{
 			// continue
 			if(publish.MouseTouch(GetPositionFromMouse(
-			   (Vector2)Input.mousePosition, popupItemDepth))) 
+			   Input.mousePosition, popupItemDepth))) 
             {
 				BackToMenu();
             }

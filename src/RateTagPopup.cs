@@ -20,7 +20,7 @@ public class RateTagPopup : Menu
 	/// Eight tags laid out as vertSides rows of horiSides columns (2 x 4, set in Init); indexes run
 	/// 0..7 row by row.
 	/// </summary>
-	private GUIQuad[] tags = new GUIQuad[8];
+	private GUIQuad[] tags = new GUIQuad[GlobalData.NUMBER_OF_TAGS];
 	private GameObject[] dashes = new GameObject[2];
 
 	private int horizontal = 10;
@@ -97,11 +97,11 @@ public class RateTagPopup : Menu
 			new Vector3(1.0f, 0.1f, 0.0f));
 
 		dashes[0] = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GUI/DashLineLarge"));
-		dashes[0].transform.position = popup.transform.position - new Vector3(0.0f, -((float)1.0f) * 0.3f, 0.5f);
+		dashes[0].transform.position = popup.transform.position - new Vector3(0.0f, -1.0f * 0.3f, 0.5f);
 		dashes[0].transform.parent = this.rateTagPopup.transform;
 
 		dashes[1] = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GUI/DashLineLarge"));
-		dashes[1].transform.position = popup.transform.position - new Vector3(0.0f, ((float)2.0f) * 0.7f, 0.5f);
+		dashes[1].transform.position = popup.transform.position - new Vector3(0.0f, 2.0f * 0.7f, 0.5f);
 		dashes[1].transform.parent = this.rateTagPopup.transform;
 
 		//Info
@@ -135,8 +135,8 @@ public class RateTagPopup : Menu
 				{
 					tags[currentTag].transform.position = (vertIter == 0 ? baseTagPositionRow1 : baseTagPositionRow2) +
 						new Vector3(
-							(float)(((float)tags[currentTag].transform.localScale.x) * 0.5f * GlobalData.INGAME_TILE_SIZE.x),
-							-((((float)tags[currentTag].transform.localScale.y) * GlobalData.INGAME_TILE_SIZE.y + tagOffset) * vertIter + tagOffset),
+							tags[currentTag].transform.localScale.x * 0.5f * GlobalData.INGAME_TILE_SIZE.x,
+							-((tags[currentTag].transform.localScale.y * GlobalData.INGAME_TILE_SIZE.y + tagOffset) * vertIter + tagOffset),
 							0.0f);
 				}
 				else
@@ -145,7 +145,7 @@ public class RateTagPopup : Menu
 					// the right, plus a tagOffset gap, so tags of different widths never overlap.
 					tags[currentTag].transform.position = tags[currentTag-1].transform.position +
 						new Vector3(
-							(float)(((float)(tags[currentTag-1].transform.localScale.x + tags[currentTag].transform.localScale.x)) * 0.5f * GlobalData.INGAME_TILE_SIZE.x + tagOffset),
+							(tags[currentTag-1].transform.localScale.x + tags[currentTag].transform.localScale.x) * 0.5f * GlobalData.INGAME_TILE_SIZE.x + tagOffset,
 							0.0f,
 							0.0f);
 				}

@@ -194,7 +194,7 @@ public class UserNamePopup : Menu
 			
 			// On a network error or a reply that is not a count the input stays blocked, and
 			// control passes to the error popup instead.
-			manager.CurrentPopup = (ErrorPopup)GetComponent<ErrorPopup>();
+			manager.CurrentPopup = GetComponent<ErrorPopup>();
 			((ErrorPopup)manager.CurrentPopup).SetError(ErrorPopup.Error.PUBLISH_FAILED);
 			manager.CurrentPopup.Enable();
 		}
