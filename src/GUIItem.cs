@@ -58,9 +58,9 @@ public static class GUIItem
 	static GameObject textPrefab = null;
 	static Texture2D backgroundTex = null;
 	static Material colorMaterial = null;
-	static GameObject[] tags = new GameObject[8];
-	static Material[] tagsActive = new Material[8];
-	static Material[] tagsInactive = new Material[8];
+	static GameObject[] tags = new GameObject[GlobalData.NUMBER_OF_TAGS];
+	static Material[] tagsActive = new Material[GlobalData.NUMBER_OF_TAGS];
+	static Material[] tagsInactive = new Material[GlobalData.NUMBER_OF_TAGS];
 	/// <summary>
 	/// The order matches the tags, tagsActive and tagsInactive indices. Slot 6 uses the prefab
 	/// TagLame but the artsy materials.

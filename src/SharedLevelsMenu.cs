@@ -56,7 +56,7 @@ public class SharedLevelsMenu : Menu {
         lastPlayedLimit = 10;
         updateTimer = new Timer(GlobalData.TRANSITION_TIME);
         ratingQuads = new List<GUIQuad>();
-        tags = new GUIQuad[8];
+        tags = new GUIQuad[GlobalData.NUMBER_OF_TAGS];
         baseTagPosition = new Vector3(-1f, 0.705f, -2.5f);
         loadIcons = new GUIQuad[10];
         loadRotation = new Vector3(0f, 0f, 30f);
@@ -273,7 +273,7 @@ public class SharedLevelsMenu : Menu {
             // A full first batch (slot 9 filled) suggests more levels exist, so ten more slots and
             // a page are added; the Last Played tab never pages because its list is capped at ten
             // IDs.
-            if (_levels[9] == null || tabActive == 3) {
+            if (_levels[9] == null || tabActive == (int) Tabs.TabsSharedLevel.LAST_PLAYED) {
                 arrowRight.Disable();
             } else {
                 arrowRight.Enable();
@@ -363,7 +363,7 @@ public class SharedLevelsMenu : Menu {
             currentPage--;
             // Tab 4 (Codes) pages by re-querying the entered code instead of the fixed tab
             // loaders.
-            if (tabActive != 4) {
+            if (tabActive != (int) Tabs.TabsSharedLevel.CODES) {
                 UpdateLevelData(tabActive);
             } else {
                 LoadCodeLevels();
@@ -379,7 +379,7 @@ public class SharedLevelsMenu : Menu {
                 arrowLeft.Enable();
             }
             currentPage++;
-            if (tabActive != 4) {
+            if (tabActive != (int) Tabs.TabsSharedLevel.CODES) {
                 UpdateLevelData(tabActive);
             } else {
                 LoadCodeLevels();
@@ -437,7 +437,7 @@ public class SharedLevelsMenu : Menu {
         // The first load is deferred by the transition time set in Enable, so data requests start
         // once the menu has finished appearing.
         if (updateTimer.GetStart() && updateTimer.ExceedsLimit(true)) {
-            if (tabActive == 4) {
+            if (tabActive == (int) Tabs.TabsSharedLevel.CODES) {
                 LoadCodeLevels();
             } else {
                 UpdateTabs(tabActive);
@@ -555,7 +555,7 @@ public class SharedLevelsMenu : Menu {
                 DisableTabActive();
             }
         } else {
-            index = 0;
+            index = (int) Tabs.TabsSharedLevel.NEWEST;
         }
         tabsActive[index] = true;
         tabActive = index;
@@ -567,7 +567,7 @@ public class SharedLevelsMenu : Menu {
     }
 
     public void UpdateCurrent() {
-        if (tabActive != 4) {
+        if (tabActive != (int) Tabs.TabsSharedLevel.CODES) {
             UpdateLevelData(tabActive);
         } else {
             LoadCodeLevels();
@@ -577,7 +577,7 @@ public class SharedLevelsMenu : Menu {
     private void UpdateLevelData(int index) {
         // The Codes tab shows no spinner here because it waits for the code popup; LoadCodeLevels
         // starts the spinner once a code is entered.
-        if (index != 4) {
+        if (index != (int) Tabs.TabsSharedLevel.CODES) {
             EnableLoadData();
         }
         switch (index) {
@@ -666,7 +666,7 @@ public class SharedLevelsMenu : Menu {
             if (tabQuads[tabIter].MouseTouch(GetPositionFromMouse(Input.mousePosition, menuItemDepth))) {
                 if (tabActive != tabIter) {
                     UpdateTabs(tabIter);
-                } else if (tabIter == 4) { //Codes
+                } else if (tabIter == (int) Tabs.TabsSharedLevel.CODES) { //Codes
                     ResetPage();
                     EnableCodePopup();
                 }

@@ -85,7 +85,7 @@ public class Stars : MonoBehaviour
     private void UpdateRating(Vector3 position)
     {
 		// map it to five values from left to right
-		temp = Mathf.CeilToInt(((position.x - this.bounds.min.x)/(this.bounds.max.x - this.bounds.min.x)) * 5f);
+		temp = Mathf.CeilToInt(((position.x - this.bounds.min.x)/(this.bounds.max.x - this.bounds.min.x)) * GlobalData.NUM_STARS);
 
 		// we have changed our rating
 		if(temp != rating)
