@@ -470,7 +470,7 @@ public class LevelEditorMenu : Menu
 	{
 		for (this.linkIterator = 0; this.linkIterator < _entityObject.GetComponent<Button>().LinkedObjects.Count; this.linkIterator++)
 		{
-			this.ARUpDownObject(_entityObject.GetComponent<Button>().LinkedObjects[this.linkIterator], _entityObject.GetComponent<Button>().LinkedObjects[this.linkIterator].GetComponent<Entity>());
+			this.AddOrRemoveUpDown(_entityObject.GetComponent<Button>().LinkedObjects[this.linkIterator], _entityObject.GetComponent<Button>().LinkedObjects[this.linkIterator].GetComponent<Entity>());
 			this.tempLinkID = _entityObject.GetComponent<Button>().LinkedObjects[this.linkIterator].GetComponent<Entity>().ID;
 			LevelData.FloorObjectsLayer.SetIndex(this.tempLinkID.GetIndex(0, 0), this.tempLinkID.GetIndex(0, 1), 0);
 			_entityObject.GetComponent<Button>().RemoveLinkedObject(_entityObject.GetComponent<Button>().LinkedObjects[this.linkIterator]);
@@ -702,7 +702,7 @@ public class LevelEditorMenu : Menu
 		this.AddLinkableObject(this.levelObject.GetComponent<Entity>());
 		this.levelObject.GetComponent<Teleport>().Twin = this.selectedObject;
 		this.selectedObject.GetComponent<Teleport>().Twin = this.levelObject;
-		this.PlaceAtRandomPosition(this.levelObject);
+		this.PlaceAtFirstFreePosition(this.levelObject);
 		// Moving back half a tile turns the tile-centre position into the cell's top-left corner
 		// before converting to grid coordinates.
 		UpdateID(this.levelObject.GetComponent<Entity>(), this.GridLocation(new Vector2(this.levelObject.transform.position.x-GlobalData.INGAME_TILE_SIZE.x*0.5f, this.levelObject.transform.position.y+GlobalData.INGAME_TILE_SIZE.y*0.5f)));
@@ -715,7 +715,7 @@ public class LevelEditorMenu : Menu
 	/// Scans the even cells row by row and uses the first empty one whose neighbours are free. If
 	/// no cell qualifies, the object stays where it is.
 	/// </summary>
-	private void PlaceAtRandomPosition(GameObject _levelObject)
+	private void PlaceAtFirstFreePosition(GameObject _levelObject)
 	{	
 		if (_levelObject != null)
 		{
@@ -1260,7 +1260,7 @@ public class LevelEditorMenu : Menu
 	/// Adds or removes the hide behaviour. A new UpDown starts at 1 or 2; removing it resets the
 	/// floor value to 0 and raises the object first.
 	/// </summary>
-	private void ARUpDownObject(GameObject _levelObject, Entity _entityObject)
+	private void AddOrRemoveUpDown(GameObject _levelObject, Entity _entityObject)
 	{
 		if (_levelObject.GetComponent<UpDown>() == null)
 		{
@@ -1503,10 +1503,10 @@ public class LevelEditorMenu : Menu
 	/// round down to even. Example: column 7 becomes 6 and -1 becomes -2. Returns the shared field,
 	/// not a copy.
 	/// </summary>
-	public int[] GridLocation(Vector2 screenPosition)
+	public int[] GridLocation(Vector2 worldPosition)
 	{
-		this.gridLocation[0] = Mathf.RoundToInt(screenPosition.y / GlobalData.HEIGHT * GlobalData.ROWS) * -1;
-		this.gridLocation[1] = Mathf.RoundToInt(screenPosition.x/GlobalData.WIDTH * GlobalData.COLUMNS);
+		this.gridLocation[0] = Mathf.RoundToInt(worldPosition.y / GlobalData.HEIGHT * GlobalData.ROWS) * -1;
+		this.gridLocation[1] = Mathf.RoundToInt(worldPosition.x/GlobalData.WIDTH * GlobalData.COLUMNS);
 		
 		if (!this.devMode && !this.spikeMode)
 		{
@@ -1850,7 +1850,7 @@ public class LevelEditorMenu : Menu
 					// lets the drop code below treat it as a finished drag.
 					if (this.newObject && !this.tapTimer.ExceedsLimit(false))
 					{
-						this.PlaceAtRandomPosition(this.selectedObject);
+						this.PlaceAtFirstFreePosition(this.selectedObject);
 						this.tapTimer.SetTime(0.36f);
 					}
 					this.tapTimer.SetStart(false);
@@ -2627,17 +2627,17 @@ public class LevelEditorMenu : Menu
 			{
 				if (this.linkGUIQuads[this.linkIterator].MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth-0.5f)))
 				{
-					// The link marker toggles the link. After ARUpDownObject, no UpDown means the
+					// The link marker toggles the link. After AddOrRemoveUpDown, no UpDown means the
 					// object was linked and is now unlinked. Teleport twins are linked or unlinked
 					// together with their partner.
-					this.ARUpDownObject(this.linkableObjects[this.linkIterator].gameObject, this.linkableObjects[this.linkIterator]);
+					this.AddOrRemoveUpDown(this.linkableObjects[this.linkIterator].gameObject, this.linkableObjects[this.linkIterator]);
 					if (this.linkableObjects[this.linkIterator].GetComponent<UpDown>() == null)
 					{
 						LevelData.FloorObjectsLayer.SetIndex(this.linkableObjects[this.linkIterator].ID.GetIndex(0, 0), this.linkableObjects[this.linkIterator].ID.GetIndex(0, 1), 0);
 						this.selectedEntity.GetComponent<Button>().RemoveLinkedObject(this.linkableObjects[this.linkIterator].gameObject);
 						if (this.linkableObjects[this.linkIterator].Type == Entity.EntityType.TELEPORT1 || this.linkableObjects[this.linkIterator].Type == Entity.EntityType.TELEPORT2 || this.linkableObjects[this.linkIterator].Type == Entity.EntityType.TELEPORT3)
 						{
-							this.ARUpDownObject(this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin, this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin.GetComponent<Entity>());
+							this.AddOrRemoveUpDown(this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin, this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin.GetComponent<Entity>());
 							LevelData.FloorObjectsLayer.SetIndex(this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin.GetComponent<Entity>().ID.GetIndex(0, 0), this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin.GetComponent<Entity>().ID.GetIndex(0, 1), 0);
 							this.selectedEntity.GetComponent<Button>().RemoveLinkedObject(this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin);
 						}
@@ -2651,7 +2651,7 @@ public class LevelEditorMenu : Menu
 						
 						if (this.linkableObjects[this.linkIterator].Type == Entity.EntityType.TELEPORT1 || this.linkableObjects[this.linkIterator].Type == Entity.EntityType.TELEPORT2 || this.linkableObjects[this.linkIterator].Type == Entity.EntityType.TELEPORT3)
 						{
-							this.ARUpDownObject(this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin, this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin.GetComponent<Entity>());
+							this.AddOrRemoveUpDown(this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin, this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin.GetComponent<Entity>());
 							this.LinkObject(this.selectedEntity, this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin.GetComponent<Entity>());
 							this.selectedEntity.GetComponent<Button>().AddLinkedObject(this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin);
 							this.linkableObjects[this.linkIterator].GetComponent<Teleport>().Twin.GetComponent<UpDown>().Linked = true;

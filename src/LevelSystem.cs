@@ -38,7 +38,7 @@ public class LevelSystem : MonoBehaviour {
     /// Half an in-game tile. It is added to x and subtracted from y to centre larger pieces on a
     /// cell, since y grows downwards on screen.
     /// </summary>
-    private Vector2 tileSize = GlobalData.INGAME_TILE_SIZE / 2.0f;
+    private Vector2 halfTileSize = GlobalData.INGAME_TILE_SIZE / 2.0f;
 
     public List<GameObject> LevelObjects { get { return levelObjects; } }
     public List<GameObject> SpikeObjects { get { return spikeObjects; } }
@@ -324,7 +324,7 @@ public class LevelSystem : MonoBehaviour {
                     // block anchored at this cell.
                     if (levelObject.GetComponent<Entity>().Is64Sized)
                     {
-                        levelObject.transform.position = new Vector3(GetLocation(j, i).x + tileSize.x, GetLocation(j, i).y - tileSize.y, -1.0f);
+                        levelObject.transform.position = new Vector3(GetLocation(j, i).x + halfTileSize.x, GetLocation(j, i).y - halfTileSize.y, -1.0f);
                     }
                     else
                     {
@@ -613,8 +613,8 @@ public class LevelSystem : MonoBehaviour {
 
                         // Always adds the half-tile offset, which matches where InitLevel puts
                         // 64-sized pieces. It does not check Is64Sized.
-                        levelObjects[resetIter].transform.position = new Vector3(GetLocation(resetID.GetIndex(0, 1), resetID.GetIndex(0, 0)).x + tileSize.x,
-                            GetLocation(resetID.GetIndex(0, 1), resetID.GetIndex(0, 0)).y - tileSize.y, -1.0f);
+                        levelObjects[resetIter].transform.position = new Vector3(GetLocation(resetID.GetIndex(0, 1), resetID.GetIndex(0, 0)).x + halfTileSize.x,
+                            GetLocation(resetID.GetIndex(0, 1), resetID.GetIndex(0, 0)).y - halfTileSize.y, -1.0f);
 
                         levelObjects[resetIter].transform.eulerAngles = new Vector3(0, 180.0f, 90.0f * levelObjectsRotation.GetIndex(resetID.GetIndex(0, 0), resetID.GetIndex(0, 1)));
                         levelObjects[resetIter].GetComponent<Entity>().CurrentDirection = (Entity.Direction)levelObjectsRotation.GetIndex(resetID.GetIndex(0, 0), resetID.GetIndex(0, 1));

@@ -1320,7 +1320,7 @@ public class ThumbnailSystem : MonoBehaviour
 		newTexture.SetPixels(xIter*blockSize, (GlobalData.ROWS-2-yIter)*blockSize, 2*blockSize, 2*blockSize, colorArrayDouble);
 	}
 	
-	private void DrawWall (int xTer, int yIter, Texture2D newTexture, int rotation)
+	private void DrawWall (int xIter, int yIter, Texture2D newTexture, int rotation)
 	{
 		switch(rotation)
 		{
@@ -1351,7 +1351,7 @@ public class ThumbnailSystem : MonoBehaviour
 		}
 	}
 	
-	private void DrawWallCorner (int xTer, int yIter, Texture2D newTexture, int rotation)
+	private void DrawWallCorner (int xIter, int yIter, Texture2D newTexture, int rotation)
 	{
 		switch(rotation)
 		{
