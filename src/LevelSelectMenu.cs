@@ -38,7 +38,7 @@ public class LevelSelectMenu : Menu {
 
 		// Number of slots on one page, 4 * 3 = 12. Page math in Enable divides level indices by
 		// this.
-		factor = numVertical * numHorizontal;
+		levelsPerPage = numVertical * numHorizontal;
 	}
 	
 	public void InitAssets(){
@@ -316,7 +316,7 @@ public class LevelSelectMenu : Menu {
 		
 		// Integer division maps the current level to its page. Level 13 with 12 slots per page
 		// gives page 1.
-		currentPage = Mathf.FloorToInt( LevelData.CurrentLevel / factor );
+		currentPage = Mathf.FloorToInt( LevelData.CurrentLevel / levelsPerPage );
 		// After the final level, open on the gift or buy page instead of the level page.
 		if(LevelData.CurrentLevel == LevelData.TextAssets.Length - 1){
 			currentPage = numPages;
@@ -328,7 +328,7 @@ public class LevelSelectMenu : Menu {
 		levelClicked = 0;
 
 		// Shows only the slots of the current page. All slots were created disabled.
-		for(levelIter = currentPage * factor; levelIter < (currentPage + 1) * factor; levelIter++){
+		for(levelIter = currentPage * levelsPerPage; levelIter < (currentPage + 1) * levelsPerPage; levelIter++){
 			if(locks.Length > levelIter && locks[levelIter] != null){
 				if(levelIter >= HandleData.LevelsUnlocked){
 					locks[levelIter].Enable();

@@ -64,7 +64,7 @@ public class LevelTemplatePopup : Menu
         horiSides = 3;
         vertSides = 3;
         // Six templates in all, a 3 by 2 grid; Update assumes exactly six.
-        factor = numVertical * numHorizontal;
+        levelsPerPage = numVertical * numHorizontal;
 
         GUIQuads.Add(background = GUIItem.AddBackgroundSquare(levelTemplatePopup, 0));
         SetPositionMiddle(0.5f, 0.5f, 100, 100, background);

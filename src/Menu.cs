@@ -43,7 +43,7 @@ public class Menu : MonoBehaviour
 	public int CurrentPage { get { return currentPage; }}
 	protected int pageIter;
 	protected int numPages = 1;
-	protected int factor;
+	protected int levelsPerPage;
 	protected int numLevels;
 	protected int previousNumLevels = 0;
 	protected int currentLevel;
@@ -102,12 +102,12 @@ public class Menu : MonoBehaviour
 		backgroundTex = GUIItem.BackgroundTex;
 	}
 
-	protected void InitTextField(GameObject prefab, int height)
+	protected void InitTextField(GameObject parent, int height)
 	{
 		// The field rectangle is drawn without tint, and its bounds are scaled to horizontalTX + 2
 		// by verticalTX + 2 whatever the height passed in.
 		GUIQuads.Add(textField = ((GameObject)Instantiate(quadPrefab)).transform.GetComponent<GUIQuad>());
-		textField.Init(prefab.transform, "textField", SetPositionMiddle(0.5f, 0.5f, 1f, 1f, textField));
+		textField.Init(parent.transform, "textField", SetPositionMiddle(0.5f, 0.5f, 1f, 1f, textField));
 		
 		textField.Material.SetColor("_TintColor", GUIItem.NO_COLOR);
 		GUIItem.AddRectangle(horizontalTX, height, textField.gameObject, 1f, 1f, 2, -1);
@@ -232,9 +232,9 @@ public class Menu : MonoBehaviour
 	
 	protected virtual void InitLevelButtons(Transform parent)
 	{
-		// Levels per page. Every page loop below uses the range [currentPage*factor,
-		// (currentPage+1)*factor), so this must be set before paging or clicking.
-		factor = numVertical * numHorizontal;
+		// Levels per page. Every page loop below uses the range [currentPage*levelsPerPage,
+		// (currentPage+1)*levelsPerPage), so this must be set before paging or clicking.
+		levelsPerPage = numVertical * numHorizontal;
 
 		for(pageIter = 0; pageIter < numPages; pageIter++)
 		{		
@@ -341,13 +341,13 @@ public class Menu : MonoBehaviour
 		
 	}
 
-	protected void InitArrows(Transform parent, float zOffset)
+	protected void InitArrows(Transform parent, float yOffset)
 	{
 		GUIQuads.Add(arrowRight = ((GameObject)Instantiate(quadPrefab)).transform.GetComponent<GUIQuad>());
 		GUIQuads.Add(arrowLeft = ((GameObject)Instantiate(quadPrefab)).transform.GetComponent<GUIQuad>());
 		
-		arrowRight.Init(parent, "arrowRight", (Texture2D)Resources.Load("Textures/Menu/Buttons/Arrows/arrow_right"), SetPositionMiddleRight(0.995f, 0.5f + zOffset, 4f, 4f, arrowRight));
-		arrowLeft.Init(parent, "arrowLeft", (Texture2D)Resources.Load("Textures/Menu/Buttons/Arrows/arrow_left"), SetPositionMiddleLeft(0.005f, 0.5f + zOffset, 4f, 4f, arrowLeft));
+		arrowRight.Init(parent, "arrowRight", (Texture2D)Resources.Load("Textures/Menu/Buttons/Arrows/arrow_right"), SetPositionMiddleRight(0.995f, 0.5f + yOffset, 4f, 4f, arrowRight));
+		arrowLeft.Init(parent, "arrowLeft", (Texture2D)Resources.Load("Textures/Menu/Buttons/Arrows/arrow_left"), SetPositionMiddleLeft(0.005f, 0.5f + yOffset, 4f, 4f, arrowLeft));
 
 		arrowRight.SoundEffect = "ButtonPress";
 		arrowLeft.SoundEffect = "ButtonPress";
@@ -419,7 +419,7 @@ public class Menu : MonoBehaviour
 	{
 		// Only enables the current page and never disables others, so the caller must disable the
 		// old page first, as ArrowsClicked does.
-		for(levelIter = currentPage * factor; levelIter < (currentPage + 1) * factor; levelIter++)
+		for(levelIter = currentPage * levelsPerPage; levelIter < (currentPage + 1) * levelsPerPage; levelIter++)
 		{
 			if(levelIter < levelQuads.Count)
 			{
@@ -440,7 +440,7 @@ public class Menu : MonoBehaviour
 
 	protected void DisableCurrentPage()
 	{
-		for(levelIter = currentPage * factor; levelIter < (currentPage + 1) * factor; levelIter++)
+		for(levelIter = currentPage * levelsPerPage; levelIter < (currentPage + 1) * levelsPerPage; levelIter++)
 		{
 			if(levelIter < levelQuads.Count)
 			{
@@ -459,7 +459,7 @@ public class Menu : MonoBehaviour
 
 	public virtual int LevelClicked()
 	{
-		for(levelIter = currentPage * factor; levelIter < (currentPage + 1) * factor; levelIter++)
+		for(levelIter = currentPage * levelsPerPage; levelIter < (currentPage + 1) * levelsPerPage; levelIter++)
 		{
 			// Returns the flat level index, not the index within the page. The bounds check stops
 			// a partly filled last page from reading past the list.
@@ -552,7 +552,7 @@ public class Menu : MonoBehaviour
 		
 		// Sets the selection to level 0, not -1, whenever the level menu is shown.
 		levelClicked = 0;
-		for(levelIter = currentPage * factor; levelIter < (currentPage + 1) * factor; levelIter++)
+		for(levelIter = currentPage * levelsPerPage; levelIter < (currentPage + 1) * levelsPerPage; levelIter++)
 		{
 			if(levelIter < levelQuads.Count)
 			{

@@ -205,7 +205,7 @@ public class SharedLevelsMenu : Menu {
     }
 
     protected override void InitLevelButtons(Transform parent) {
-        factor = numVertical * numHorizontal;
+        levelsPerPage = numVertical * numHorizontal;
         for (pageIter = 0; pageIter < numPages; pageIter++) {
             for (vertIter = 0; vertIter < numVertical; vertIter++) {
                 for (horiIter = 0; horiIter < numHorizontal; horiIter++) {
@@ -265,9 +265,9 @@ public class SharedLevelsMenu : Menu {
         if (_levels != null) {
             loadData = false;
             rotationTimer.SetStart(false);
-            // factor is numHorizontal * numVertical, set in InitLevelButtons, so it must run
+            // levelsPerPage is numHorizontal * numVertical, set in InitLevelButtons, so it must run
             // before this; loadIcons holds ten entries, matching the 5x2 grid.
-            for (levelIter = 0; levelIter < factor; levelIter++) {
+            for (levelIter = 0; levelIter < levelsPerPage; levelIter++) {
                 loadIcons[levelIter].Disable();
             }
             // A full first batch (slot 9 filled) suggests more levels exist, so ten more slots and
@@ -297,7 +297,7 @@ public class SharedLevelsMenu : Menu {
             }
             previewImage.renderer.enabled = false;
             previewRating.GetComponent<Stars>().Rating = 0f;
-            for (levelIter = 0; levelIter < factor; levelIter++) {
+            for (levelIter = 0; levelIter < levelsPerPage; levelIter++) {
                 levelQuads[levelIter].renderer.enabled = false;
                 levelQuads[levelIter].HighlightChilds(false);
             }
@@ -489,7 +489,7 @@ public class SharedLevelsMenu : Menu {
     public void FixedUpdate() {
         // Spins the load icons 30 degrees every 0.08 s while data is loading.
         if (loadData && rotationTimer.ExceedsLimit(true)) {
-            for (levelIter = 0; levelIter < factor; levelIter++) {
+            for (levelIter = 0; levelIter < levelsPerPage; levelIter++) {
                 loadIcons[levelIter].transform.Rotate(loadRotation);
             }
         }
@@ -639,7 +639,7 @@ public class SharedLevelsMenu : Menu {
         UpdateLevels(null);
         loadData = true;
         rotationTimer.SetStart(true);
-        for (levelIter = 0; levelIter < factor; levelIter++) {
+        for (levelIter = 0; levelIter < levelsPerPage; levelIter++) {
             loadIcons[levelIter].Enable();
         }
     }
@@ -648,7 +648,7 @@ public class SharedLevelsMenu : Menu {
         UpdateLevels(null);
         loadData = false;
         rotationTimer.SetStart(false);
-        for (levelIter = 0; levelIter < factor; levelIter++) {
+        for (levelIter = 0; levelIter < levelsPerPage; levelIter++) {
             loadIcons[levelIter].Disable();
         }
     }
@@ -694,7 +694,7 @@ public class SharedLevelsMenu : Menu {
         InitAssets();
         // Only the slots of the current page are enabled; the guards skip indices past the lists
         // built so far.
-        for (levelIter = currentPage * factor; levelIter < (currentPage + 1) * factor; levelIter++) {
+        for (levelIter = currentPage * levelsPerPage; levelIter < (currentPage + 1) * levelsPerPage; levelIter++) {
             if (levelIter < levelQuads.Count) {
                 levelQuads[levelIter].Enable();
                 if (levelIter < levelTextQuads.Count) {

@@ -81,25 +81,25 @@ public class Stars : MonoBehaviour
         return false;
     }
 
-	int temp;
+	int newRating;
     private void UpdateRating(Vector3 position)
     {
 		// map it to five values from left to right
-		temp = Mathf.CeilToInt(((position.x - this.bounds.min.x)/(this.bounds.max.x - this.bounds.min.x)) * GlobalData.NUM_STARS);
+		newRating = Mathf.CeilToInt(((position.x - this.bounds.min.x)/(this.bounds.max.x - this.bounds.min.x)) * GlobalData.NUM_STARS);
 
 		// we have changed our rating
-		if(temp != rating)
+		if(newRating != rating)
 		{
-			Rating = temp;
+			Rating = newRating;
 
-            switch (temp)
+            switch (newRating)
             {
                 case 1: AudioManager.Instance.PlaySound("Rate1Star"); break;
                 case 2: AudioManager.Instance.PlaySound("Rate2Star"); break;
                 case 3: AudioManager.Instance.PlaySound("Rate3Star"); break;
                 case 4: AudioManager.Instance.PlaySound("Rate4Star"); break;
                 case 5: AudioManager.Instance.PlaySound("Rate5Star"); break;
-				default: Debug.LogError("something went wrong, rating is: " + temp); break;
+				default: Debug.LogError("something went wrong, rating is: " + newRating); break;
             }
 		}
     }

@@ -15,7 +15,7 @@ public class ThumbnailTransition : MonoBehaviour
     /// </summary>
     private int currentPage;
     private int nextPage;
-    private int factor = 0;
+    private int quadsPerPage = 0;
     private int startX = 0;
 	private int horizontal, vertical;
 	private int curHorizontal, curVertical;
@@ -44,8 +44,8 @@ public class ThumbnailTransition : MonoBehaviour
         quads = _quads;
         horizontal = _horizontal;
         vertical = _vertical;
-        // Quads are stored page after page, so quad q of page p is at index p * factor + q.
-        factor = horizontal * vertical;
+        // Quads are stored page after page, so quad q of page p is at index p * quadsPerPage + q.
+        quadsPerPage = horizontal * vertical;
 
         startX = 0;
 
@@ -120,17 +120,17 @@ public class ThumbnailTransition : MonoBehaviour
 
                 // Checking for an inactive quad skips quads already hidden by an earlier diagonal
                 // and indexes past the end of a short last page.
-                if (quads.Count > (currentPage * factor) + currentQuad && quads[(currentPage * factor) + currentQuad].gameObject.active)
+                if (quads.Count > (currentPage * quadsPerPage) + currentQuad && quads[(currentPage * quadsPerPage) + currentQuad].gameObject.active)
                 {
                     // disable
                     if (currentAlpha <= 0f)
                     {
-						quads[(currentPage * factor) + currentQuad].SetAlpha(0f);
-                        quads[(currentPage * factor) + currentQuad].Disable();
+						quads[(currentPage * quadsPerPage) + currentQuad].SetAlpha(0f);
+                        quads[(currentPage * quadsPerPage) + currentQuad].Disable();
                     }
                     else
                     {
-						quads[(currentPage * factor) + currentQuad].SetAlpha(currentAlpha);
+						quads[(currentPage * quadsPerPage) + currentQuad].SetAlpha(currentAlpha);
                     }
                 }
             }
@@ -167,17 +167,17 @@ public class ThumbnailTransition : MonoBehaviour
 
                 currentQuad = ((curVertical - y) * horizontal) + x;
 
-                if (quads.Count > (currentPage * factor) + currentQuad && quads[(currentPage * factor) + currentQuad].gameObject.active)
+                if (quads.Count > (currentPage * quadsPerPage) + currentQuad && quads[(currentPage * quadsPerPage) + currentQuad].gameObject.active)
                 {
                     // disable
                     if (currentAlpha <= 0f)
                     {
-						quads[(currentPage * factor) + currentQuad].SetAlpha(0f);
-                        quads[(currentPage * factor) + currentQuad].Disable();
+						quads[(currentPage * quadsPerPage) + currentQuad].SetAlpha(0f);
+                        quads[(currentPage * quadsPerPage) + currentQuad].Disable();
                     }
                     else
                     {
-						quads[(currentPage * factor) + currentQuad].SetAlpha(currentAlpha);
+						quads[(currentPage * quadsPerPage) + currentQuad].SetAlpha(currentAlpha);
                     }
                 }
             }
@@ -218,24 +218,24 @@ public class ThumbnailTransition : MonoBehaviour
                 currentQuad = ((curVertical - y) * horizontal) + x;
 
 				// The next page may be short, so indices past the list end are skipped.
-				if(quads.Count > (nextPage * factor) + currentQuad)
+				if(quads.Count > (nextPage * quadsPerPage) + currentQuad)
 				{
 	                // enable
-	                if (!quads[(nextPage * factor) + currentQuad].gameObject.active)
+	                if (!quads[(nextPage * quadsPerPage) + currentQuad].gameObject.active)
 	                {
-	                    quads[(nextPage * factor) + currentQuad].Enable();
+	                    quads[(nextPage * quadsPerPage) + currentQuad].Enable();
 	                }
 
 	                // fade in
-	                if (quads[(nextPage * factor) + currentQuad].GetAlpha() < 1f)
+	                if (quads[(nextPage * quadsPerPage) + currentQuad].GetAlpha() < 1f)
 	                {
 	                    if (currentAlpha >= 1f)
 	                    {
-	                        quads[(nextPage * factor) + currentQuad].SetAlpha(1f);
+	                        quads[(nextPage * quadsPerPage) + currentQuad].SetAlpha(1f);
 	                    }
 	                    else
 	                    {
-	                        quads[(nextPage * factor) + currentQuad].SetAlpha(currentAlpha);
+	                        quads[(nextPage * quadsPerPage) + currentQuad].SetAlpha(currentAlpha);
 	                    }
 	                }
 				}
@@ -271,24 +271,24 @@ public class ThumbnailTransition : MonoBehaviour
 
                 currentQuad = (curVertical - y) * horizontal + x;
 
-				if(quads.Count > (nextPage * factor) + currentQuad)
+				if(quads.Count > (nextPage * quadsPerPage) + currentQuad)
 				{
 	                // enable
-	                if (!quads[(nextPage * factor) + currentQuad].gameObject.active)
+	                if (!quads[(nextPage * quadsPerPage) + currentQuad].gameObject.active)
 	                {
-	                    quads[(nextPage * factor) + currentQuad].Enable();
+	                    quads[(nextPage * quadsPerPage) + currentQuad].Enable();
 	                }
 
 	                // fade in
-	                if (quads[(nextPage * factor) + currentQuad].GetAlpha() < 1f)
+	                if (quads[(nextPage * quadsPerPage) + currentQuad].GetAlpha() < 1f)
 	                {
 	                    if (currentAlpha >= 1f)
 	                    {
-	                        quads[(nextPage * factor) + currentQuad].SetAlpha(1f);
+	                        quads[(nextPage * quadsPerPage) + currentQuad].SetAlpha(1f);
 	                    }
 	                    else
 	                    {
-	                        quads[(nextPage * factor) + currentQuad].SetAlpha(currentAlpha);
+	                        quads[(nextPage * quadsPerPage) + currentQuad].SetAlpha(currentAlpha);
 	                    }
 	                }
 				}

@@ -268,7 +268,7 @@ public class UserLevelsMenu : Menu
 	/// </summary>
 	public override int LevelClicked()
 	{		
-		for (levelIter = currentPage * factor; levelIter < (currentPage + 1) * factor; ++levelIter)
+		for (levelIter = currentPage * levelsPerPage; levelIter < (currentPage + 1) * levelsPerPage; ++levelIter)
 		{
 			if (levelIter < levelQuads.Count)
 			{
@@ -287,7 +287,7 @@ public class UserLevelsMenu : Menu
 	
 	private void DeleteLevel ()
 	{
-		for (levelIter = currentPage*factor; levelIter < (currentPage + 1) * factor; ++levelIter)
+		for (levelIter = currentPage*levelsPerPage; levelIter < (currentPage + 1) * levelsPerPage; ++levelIter)
 		{
 			if (levelIter < levelQuads.Count)
 			{
@@ -417,7 +417,7 @@ public class UserLevelsMenu : Menu
 	
 	public override void UpdateLevelQuads()
 	{
-		for (levelIter = currentPage*factor; levelIter < (currentPage + 1) * factor; ++levelIter)
+		for (levelIter = currentPage*levelsPerPage; levelIter < (currentPage + 1) * levelsPerPage; ++levelIter)
 		{
 			if (levelIter < levelQuads.Count)
 			{
@@ -434,12 +434,12 @@ public class UserLevelsMenu : Menu
 						// The thumbnail cache is per page, indexed by position on the page; the
 						// old texture is destroyed before replacement so it does not pile up in
 						// memory.
-						if (LevelData.CreatedLevelThumbnails[levelIter - currentPage*factor] != null)
+						if (LevelData.CreatedLevelThumbnails[levelIter - currentPage*levelsPerPage] != null)
 						{
-							Object.Destroy(LevelData.CreatedLevelThumbnails[levelIter - currentPage*factor]);
+							Object.Destroy(LevelData.CreatedLevelThumbnails[levelIter - currentPage*levelsPerPage]);
 						}
-						LevelData.CreatedLevelThumbnails[levelIter - currentPage*factor] = GameManager.Instance.ThumbnailSystem.GetThumbnail(LoadLevel.GetLevelData(levelIter), false, false);
-						imageQuads[levelIter].SetTexture(LevelData.CreatedLevelThumbnails[levelIter - currentPage*factor]);
+						LevelData.CreatedLevelThumbnails[levelIter - currentPage*levelsPerPage] = GameManager.Instance.ThumbnailSystem.GetThumbnail(LoadLevel.GetLevelData(levelIter), false, false);
+						imageQuads[levelIter].SetTexture(LevelData.CreatedLevelThumbnails[levelIter - currentPage*levelsPerPage]);
 						imageQuads[levelIter].GetComponent<GUIQuad>().Material.SetColor("_TintColor", GUIItem.NORMAL_COLOR);
 						
 						UpdateText("Level" + levelIter, LoadLevel.GetLevelName(levelIter));

@@ -15,7 +15,7 @@ using UnityEngine;
         /// <summary>
         /// Set for both removal and upload; it keeps the popup open after the store stops waiting.
         /// </summary>
-        bool deletingLevel = false;
+        bool waitingForServer = false;
 
         GUIQuad loadIcon;
         Vector3 loadRotation = new Vector3(0.0f, 0.0f, 30.0f);
@@ -66,7 +66,7 @@ using UnityEngine;
 
         public void DeleteLevel()
         {
-            deletingLevel = true;
+            waitingForServer = true;
             UpdateText("WAITING", "Removing level from server...");
         }
 
@@ -74,7 +74,7 @@ using UnityEngine;
         {
             // Must be called after Enable, because Enable clears this flag and overwrites the
             // text.
-            deletingLevel = true;
+            waitingForServer = true;
             UpdateText("WAITING", "Uploading level to the server...");
         }
 
@@ -83,7 +83,7 @@ using UnityEngine;
             // When no purchase is pending and no server work is flagged, the popup closes itself.
             if (!GameManager.Instance.InAppPurchaseSystem.Waiting)
             {
-                if (!deletingLevel)
+                if (!waitingForServer)
                 {
                     rotationTimer.SetStart(false);
                     manager.CurrentPopup = null;
@@ -114,7 +114,7 @@ using UnityEngine;
             UpdateText("WAITING", "Waiting for *mumble* Store\nPlease be patient...");
 		    // Enable assumes a store wait by default; DeleteLevel or PublishLevel switches it to
 		    // server work afterwards.
-		    deletingLevel = false;
+		    waitingForServer = false;
 
             base.Enable();
 		}
