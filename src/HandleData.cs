@@ -644,7 +644,7 @@ public static class HandleData
 			{
 				// In the full version an empty name is taken from the lite slot.
 				string name = SetData(GetString("SaveData"));
-				if(name == string.Empty || name == string.Empty)
+				if(name == string.Empty)
 				{
 					if(HasKey("SaveDataLite"))
 					{

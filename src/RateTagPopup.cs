@@ -252,7 +252,7 @@ public class RateTagPopup : Menu
 		message = "I just rated a" + (GameManager.Instance.FacebookSystem.vowels.Contains(GUIItem.TagNames[tag1][0].ToString()) ? "n " : " ") + GUIItem.TagNames[tag1] + (tag2 > -1 ? " & " + GUIItem.TagNames[tag2] : string.Empty) + " level with " + rating.ToString() + " star" + (rating > 1.0f ? "s" : string.Empty) + ".\nCheck out '" + levelName + "' (" + levelID + ")\nby " + userID;
 		postMessage = "I just rated a" + (GameManager.Instance.FacebookSystem.vowels.Contains(GUIItem.TagNames[tag1][0].ToString()) ? "n " : " ") + GUIItem.TagNames[tag1] + (tag2 > -1 ? " & " + GUIItem.TagNames[tag2] : string.Empty) + " level with " + rating.ToString() + " star" + (rating > 1.0f ? "s" : string.Empty) + ". Check out '" + levelName + "' (" + levelID + ") by " + userID;
 
-		manager.gameObject.GetComponent<MessagePopup>().InitRateMessage(message, postMessage, tag2 > -1 ? true : false);
+		manager.gameObject.GetComponent<MessagePopup>().InitRateMessage(message, postMessage, tag2 > -1);
 	}
 
 	public override void Enable()
