@@ -1649,7 +1649,7 @@ public class LevelEditorMenu : Menu
 					this.floorChanged = false;
 					this.tapTimer.Reset();
 					this.tapTimer.SetStart(true);
-					this.mousePosition = (Vector2)Input.mousePosition;
+					this.mousePosition = Input.mousePosition;
 				
 					// Taps on the object folder are handled first; if one creates an object,
 					// nothing else runs for this press.
@@ -1665,7 +1665,7 @@ public class LevelEditorMenu : Menu
 									if (this.levelObject != null)
 									{
 										this.entityObject = this.levelSystem.LevelObjects[this.levelObjectIter].GetComponent<Entity>();
-										if (this.entityObject != null && this.entityObject.Type != Entity.EntityType.WALL && this.entityObject.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.levelObjectDepth)))
+										if (this.entityObject != null && this.entityObject.Type != Entity.EntityType.WALL && this.entityObject.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.levelObjectDepth)))
 										{
 											this.SelectObject(this.levelObject);
 										}					
@@ -1678,7 +1678,7 @@ public class LevelEditorMenu : Menu
 							{
 								if (!this.OptionTouched())
 								{
-									if (this.selectedEntity.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.levelObjectDepth)))
+									if (this.selectedEntity.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.levelObjectDepth)))
 									{
 										this.movementEnabled = true;
 										if (this.selectedEntity.Type != Entity.EntityType.WALL)
@@ -1721,7 +1721,7 @@ public class LevelEditorMenu : Menu
 											if (this.levelObject != null)
 											{
 												this.entityObject = this.levelSystem.LevelObjects[this.levelObjectIter].GetComponent<Entity>();
-												if (this.entityObject != null && this.entityObject.Type != Entity.EntityType.WALL && this.entityObject.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.levelObjectDepth)))
+												if (this.entityObject != null && this.entityObject.Type != Entity.EntityType.WALL && this.entityObject.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.levelObjectDepth)))
 												{
 													this.SelectObject(this.levelObject);
 												}					
@@ -1735,7 +1735,7 @@ public class LevelEditorMenu : Menu
 						}
 						else if (this.removeFloor || this.addFloor)
 						{
-							this.tempGridLocation = this.GridLocation(new Vector2(this.GetGridPositionFromMouse((Vector2)Input.mousePosition, this.levelObjectDepth, this.movementOffset).x, this.GetGridPositionFromMouse((Vector2)Input.mousePosition, this.levelObjectDepth, this.movementOffset).y));
+							this.tempGridLocation = this.GridLocation(new Vector2(this.GetGridPositionFromMouse(Input.mousePosition, this.levelObjectDepth, this.movementOffset).x, this.GetGridPositionFromMouse(Input.mousePosition, this.levelObjectDepth, this.movementOffset).y));
 							this.lastFloorIndex[0] = this.tempGridLocation[0];
 							this.lastFloorIndex[1] = this.tempGridLocation[1];
 							
@@ -1771,7 +1771,7 @@ public class LevelEditorMenu : Menu
 							// drag.
 							if (this.tapTimer.ExceedsLimit(false))
 							{
-								this.mousePosition = (Vector2)Input.mousePosition;
+								this.mousePosition = Input.mousePosition;
 								this.selectedEntity.SetPosition(this.GetGridPositionFromMouse(this.mousePosition, this.levelObjectDepth, this.movementOffset));
 								if (!this.newObject)
 								{
@@ -1789,17 +1789,17 @@ public class LevelEditorMenu : Menu
 							{
 								// Moving more than 5 pixels counts as a drag, so the timer jumps
 								// to the threshold.
-								if (Vector2.Distance(this.mousePosition, (Vector2)Input.mousePosition) > 5.0f)
+								if (Vector2.Distance(this.mousePosition, Input.mousePosition) > 5.0f)
 								{
 									this.tapTimer.SetTime(0.35f);
 								}
 								else 
 								{
-									this.mousePosition = (Vector2)Input.mousePosition;
+									this.mousePosition = Input.mousePosition;
 									this.selectedEntity.SetPosition(this.GetGridPositionFromMouse(this.mousePosition, this.levelObjectDepth, this.movementOffset));
 								}
 							}
-							else if (Vector2.Distance(this.mousePosition, (Vector2)Input.mousePosition) > 5.0f)
+							else if (Vector2.Distance(this.mousePosition, Input.mousePosition) > 5.0f)
 							{
 								this.tapTimer.SetTime(0.35f);
 							}
@@ -1833,12 +1833,12 @@ public class LevelEditorMenu : Menu
 					{
 						if (this.removeFloor)
 						{
-							this.RemoveFloorObject(this.GetGridPositionFromMouse((Vector2)Input.mousePosition, this.levelObjectDepth, this.movementOffset), false);
+							this.RemoveFloorObject(this.GetGridPositionFromMouse(Input.mousePosition, this.levelObjectDepth, this.movementOffset), false);
 							this.CheckSpikes();
 						}
 						if (this.addFloor)
 						{
-							this.AddFloorObject(this.GetGridPositionFromMouse((Vector2)Input.mousePosition, this.levelObjectDepth, this.movementOffset), false);
+							this.AddFloorObject(this.GetGridPositionFromMouse(Input.mousePosition, this.levelObjectDepth, this.movementOffset), false);
 							this.CheckSpikes();
 						}
 					}
@@ -1855,7 +1855,7 @@ public class LevelEditorMenu : Menu
 					}
 					this.tapTimer.SetStart(false);
 					
-					if(!this.floorChanged && !LevelEditor.EditorUnlocked && this.unlockEditor != null && this.unlockEditor.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+					if(!this.floorChanged && !LevelEditor.EditorUnlocked && this.unlockEditor != null && this.unlockEditor.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 					{
 						Debug.Log("UNLOCK EDITOR");
 						GameManager.Instance.InAppPurchaseSystem.RequestProductPurchase("inapp_editor");
@@ -1885,7 +1885,7 @@ public class LevelEditorMenu : Menu
 							
 							// selected is true only on the press that picked the object. A later
 							// tap elsewhere falls through to the toolbar and option buttons.
-							if (this.selectedEntity != null && !this.selected && !this.selectedEntity.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.levelObjectDepth)))
+							if (this.selectedEntity != null && !this.selected && !this.selectedEntity.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.levelObjectDepth)))
 							{
 								EditingObjects();
 							}
@@ -2479,14 +2479,14 @@ public class LevelEditorMenu : Menu
 		if (!this.FolderObjects())
 		{
 			// A tap outside the folder closes it, except on the paging arrows.
-			if (this.objectFolderActive && !this.nextObject.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)) && !this.previousObject.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+			if (this.objectFolderActive && !this.nextObject.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)) && !this.previousObject.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 			{
 				this.DisableLevelObjects();
 			}
 		}		
 		if (!this.publishMode)
 		{
-			if (this.back.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+			if (this.back.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 			{
 				// Leaving asks to save when anything changed, including only the name.
 				if (this.levelChanged == true)
@@ -2514,7 +2514,7 @@ public class LevelEditorMenu : Menu
 	
 	private bool OptionTouched()
 	{
-		if (this.rotate.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)) || this.upDown.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)) || this.link.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)) || this.delete.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+		if (this.rotate.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)) || this.upDown.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)) || this.link.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)) || this.delete.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 		{
 			this.levelChanged = true;
 			return true;
@@ -2524,7 +2524,7 @@ public class LevelEditorMenu : Menu
 		{
 			for (this.linkIterator = 0; this.linkIterator < this.linkableObjects.Count; this.linkIterator++)
 			{
-				if (this.linkGUIQuads[this.linkIterator].MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth-0.5f)))
+				if (this.linkGUIQuads[this.linkIterator].MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth-0.5f)))
 				{
 					return true;
 				}
@@ -2540,7 +2540,7 @@ public class LevelEditorMenu : Menu
 		LevelData.LevelObjectsLayer = new IntArray(GlobalData.ROWS, GlobalData.COLUMNS);
 		LevelData.LevelObjectsRotation = new IntArray(GlobalData.ROWS, GlobalData.COLUMNS);
 		
-		LevelData.LevelObjectsLayer.SetIndex(10, 12, 4);
+		LevelData.LevelObjectsLayer.SetIndex(10, 12, GlobalData.EDITOR_BALL);
 		LevelData.LevelObjectsLayer.SetIndex(8, 12, 3);
 		this.FillNegativeArea(10, 12, 0, 1, 1);
 		this.FillNegativeArea(8, 12, 0, 1, 1);
@@ -2552,13 +2552,13 @@ public class LevelEditorMenu : Menu
 	
 	private bool InGameOptions()
 	{
-		if (this.retryButton.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+		if (this.retryButton.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 		{
 			
 			this.levelSystem.ResetLevel();
 			return true;
 		}
-		if (this.back.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+		if (this.back.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 		{
 			this.levelSystem.ResetLevel();
 			this.manager.StartTransition(null);
@@ -2592,13 +2592,13 @@ public class LevelEditorMenu : Menu
 		
 	private bool Options()
 	{
-		if (this.rotate.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+		if (this.rotate.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 		{
 			this.RotateObject(this.selectedObject, this.selectedEntity);
 			return true;
 		}
 		
-		if (this.upDown.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+		if (this.upDown.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 		{
 			this.UpDownObject(this.selectedObject, this.selectedEntity);
 			if (this.selectedEntity.Type == Entity.EntityType.TELEPORT1 || this.selectedEntity.Type == Entity.EntityType.TELEPORT2 || this.selectedEntity.Type == Entity.EntityType.TELEPORT3)
@@ -2609,13 +2609,13 @@ public class LevelEditorMenu : Menu
 			return true;
 		}
 		
-		if (this.link.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+		if (this.link.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 		{
 			this.LinkMode(!this.linkMode);
 			return true;
 		}
 		
-		if (this.delete.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+		if (this.delete.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 		{
 			this.DeleteObject(this.selectedObject, this.selectedEntity);
 			return true;
@@ -2625,7 +2625,7 @@ public class LevelEditorMenu : Menu
 		{
 			for (this.linkIterator = 0; this.linkIterator < this.linkableObjects.Count; this.linkIterator++)
 			{
-				if (this.linkGUIQuads[this.linkIterator].MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth-0.5f)))
+				if (this.linkGUIQuads[this.linkIterator].MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth-0.5f)))
 				{
 					// The link marker toggles the link. After AddOrRemoveUpDown, no UpDown means the
 					// object was linked and is now unlinked. Teleport twins are linked or unlinked
@@ -2671,7 +2671,7 @@ public class LevelEditorMenu : Menu
 	
 	private bool FolderObjects()
 	{
-		if (this.objectFolder.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+		if (this.objectFolder.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 		{
 			this.DeactiveFloorMode();
 			this.objectFolderIndex = 0;
@@ -2689,7 +2689,7 @@ public class LevelEditorMenu : Menu
 		// up here.
 		if (!this.floorChanged)
 		{
-			if (this.floorTool.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+			if (this.floorTool.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 			{
 				if (this.objectFolderActive)
 				{
@@ -2714,7 +2714,7 @@ public class LevelEditorMenu : Menu
 		{
 			this.floorChanged = false;
 		}
-		if (this.testPublish.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+		if (this.testPublish.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 		{
 			this.SetLinkableObjects();
 			this.manager.StartTransition(null);
@@ -2888,7 +2888,7 @@ public class LevelEditorMenu : Menu
 	{
 		if (this.objectFolderActive)
 		{	
-			if (this.nextObject.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+			if (this.nextObject.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 			{	
 				if (this.objectFolderIndex < this.objectList.Count-this.maxVisible)
 				{
@@ -2896,7 +2896,7 @@ public class LevelEditorMenu : Menu
 				}
 				return false;
 			}
-			else if (this.previousObject.MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+			else if (this.previousObject.MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 			{	
 				if (this.objectFolderIndex > 0)
 				{
@@ -2908,7 +2908,7 @@ public class LevelEditorMenu : Menu
 			{
 				for (this.objectIterator = 0; this.objectIterator < this.objectList.Count; this.objectIterator++)
 				{
-					if (this.objectList[this.objectIterator].MouseTouch(this.GetPositionFromMouse((Vector2)Input.mousePosition, this.menuItemDepth)))
+					if (this.objectList[this.objectIterator].MouseTouch(this.GetPositionFromMouse(Input.mousePosition, this.menuItemDepth)))
 					{
 						switch (this.objectList[this.objectIterator].Index)
 						{

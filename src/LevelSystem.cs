@@ -535,8 +535,7 @@ public class LevelSystem : MonoBehaviour {
 				if (_levelObject.GetComponent<UpDown>() && _levelObject.GetComponent<UpDown>().Linked)
 				{
 					Vector2 position = _levelObject.GetComponent<UpDown>().LinkPosition;
-					string _name = "button_(" + position.y + "," + position.x + ")";
-					GameObject button = GameObject.Find(_name);
+					GameObject button = GameObject.Find("button_(" + position.y + "," + position.x + ")");
 					button.GetComponent<Button>().AddLinkedObject(_levelObject);
 					button.GetComponent<Button>().DrawLink(new Vector2(position.x, position.y), 
 					                                       new Vector2(_levelObject.GetComponent<Entity>().ID.GetIndex(0, 1), _levelObject.GetComponent<Entity>().ID.GetIndex(0, 0)));
@@ -769,7 +768,6 @@ public class LevelSystem : MonoBehaviour {
     {
         BoolArray tempArray = new BoolArray(GlobalData.ROWS, GlobalData.COLUMNS);
         bool makeSpriteLarger = false;
-        int count;
         int xPos = 0;
         int yPos = 0;
         int xSize = 0;
@@ -1575,6 +1573,6 @@ public class LevelSystem : MonoBehaviour {
         levelObject.transform.position += new Vector3(0, 0, -0.1f);
 
         if (levelObject.GetComponent<Entity>() != null)
-            levelObject.GetComponent<Entity>().CurrentDirection = (Entity.Direction)direction;
+            levelObject.GetComponent<Entity>().CurrentDirection = direction;
     }
 }

@@ -88,7 +88,7 @@ public class LevelTemplatePopup : Menu
             {
                 // Index runs across each row first, e.g. row 1, column 2 gives 2 + 3 * 1 = 5.
                 currentLevel = horiIter + numHorizontal * vertIter;
-                GUIQuads.Add(tempLevelQuad = (GUIQuad)((GameObject)Instantiate(quadPrefab)).transform.GetComponent<GUIQuad>());
+                GUIQuads.Add(tempLevelQuad = ((GameObject)Instantiate(quadPrefab)).transform.GetComponent<GUIQuad>());
                 tempLevelQuad.transform.localScale = new Vector3(3, 2.3f, 1);
                 GUIItem.AddRectangleButton(horiSides, vertSides, tempLevelQuad.gameObject, 3, 2.3f, 0, 3);
                 // Columns are spread evenly across horiWidth; rows are spaced by vertHeight, which

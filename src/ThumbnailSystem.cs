@@ -35,16 +35,16 @@ public class ThumbnailSystem : MonoBehaviour
 	/// object). The Assign* methods replace these references with new arrays, so each call
 	/// allocates.
 	/// </summary>
-	private Color[] colorArray = new Color[8*8];
-	private Color[] colorArrayDouble = new Color[16*16];
+	private Color[] colorArray = new Color[blockSize*blockSize];
+	private Color[] colorArrayDouble = new Color[(2*blockSize)*(2*blockSize)];
 	
 	/// <summary>
 	/// Edge strips are 8x6 or 6x8 and corners are 6x6, matching wallWidth 6. Their sizes must equal
 	/// the width*height passed to DrawBlockPixelsOneByOne.
 	/// </summary>
-	private Color[] colorArrayWall = new Color[8*6];
-	private Color[] colorArrayWallCorner = new Color[6*6];
-	private Color[] colorArrayWallRev = new Color[8*6];
+	private Color[] colorArrayWall = new Color[blockSize*wallWidth];
+	private Color[] colorArrayWallCorner = new Color[wallWidth*wallWidth];
+	private Color[] colorArrayWallRev = new Color[blockSize*wallWidth];
 	
 	/// <summary>
 	/// Level grids indexed (row, column), that is (yIter, xIter). The string parser overwrites them
@@ -1328,25 +1328,25 @@ public class ThumbnailSystem : MonoBehaviour
 				// Left strip: 6 pixels wide and 8 high, at the cell's left edge. Each row of the
 				// vertical wall array ends in a mask pixel, so only 5 pixels are coloured and the
 				// column next to the open floor stays untouched.
-				DrawBlockPixelsOneByOne(xIter*8, (GlobalData.ROWS-1-yIter)*8, 6, 8, newTexture, colorArrayWall);
+				DrawBlockPixelsOneByOne(xIter*blockSize, (GlobalData.ROWS-1-yIter)*blockSize, wallWidth, blockSize, newTexture, colorArrayWall);
 				break;
 			case 1:
 				// Top strip: 8 wide and 6 high, with its top flush with the cell's top edge. With
 				// blockSize 8, (ROWS-1-yIter+1)*8-6 is the cell bottom plus 2. The first, masked
 				// row of the horizontal array is the lowest row of the strip, which is the row
 				// nearest the cell centre.
-				DrawBlockPixelsOneByOne(xIter*8, (GlobalData.ROWS-1-yIter + 1)*8 - 6, 8, 6, newTexture, colorArrayWall);
+				DrawBlockPixelsOneByOne(xIter*blockSize, (GlobalData.ROWS-1-yIter + 1)*blockSize - wallWidth, blockSize, wallWidth, newTexture, colorArrayWall);
 				break;
 			case 2:
 				// Right strip: it starts 6 pixels before the next cell, at xIter*8+2, and uses the
 				// reversed array so the masked column lies on its inner (left) side.
-				DrawBlockPixelsOneByOne((xIter+1)*8 - 6, (GlobalData.ROWS-1-yIter)*8, 6, 8, newTexture, colorArrayWallRev);
+				DrawBlockPixelsOneByOne((xIter+1)*blockSize - wallWidth, (GlobalData.ROWS-1-yIter)*blockSize, wallWidth, blockSize, newTexture, colorArrayWallRev);
 				break;
 			case 3:
 				// Bottom strip, starting at the cell bottom. The reversed horizontal array puts
 				// its masked row last, which is the top row of the strip and the one nearest the
 				// cell centre.
-				DrawBlockPixelsOneByOne(xIter*8, (GlobalData.ROWS-1-yIter)*8, 8, 6, newTexture, colorArrayWallRev);
+				DrawBlockPixelsOneByOne(xIter*blockSize, (GlobalData.ROWS-1-yIter)*blockSize, blockSize, wallWidth, newTexture, colorArrayWallRev);
 				break;
 		}
 	}
@@ -1360,16 +1360,16 @@ public class ThumbnailSystem : MonoBehaviour
 				// top-right (+2 right, +2 up), 2 bottom-right (+2 right) and 3 bottom-left (no
 				// offset). The rotation must match the one given to AssignColorArray_WallCorner so
 				// the masked pixels land on the inner side.
-				DrawBlockPixelsOneByOne(xIter*8, (GlobalData.ROWS-1-yIter)*8 + 2, 6, 6, newTexture, colorArrayWallCorner);
+				DrawBlockPixelsOneByOne(xIter*blockSize, (GlobalData.ROWS-1-yIter)*blockSize + 2, wallWidth, wallWidth, newTexture, colorArrayWallCorner);
 				break;
 			case 1:
-				DrawBlockPixelsOneByOne(xIter*8 + 2, (GlobalData.ROWS-1-yIter)*8 + 2, 6, 6, newTexture, colorArrayWallCorner);
+				DrawBlockPixelsOneByOne(xIter*blockSize + 2, (GlobalData.ROWS-1-yIter)*blockSize + 2, wallWidth, wallWidth, newTexture, colorArrayWallCorner);
 				break;
 			case 2:
-				DrawBlockPixelsOneByOne(xIter*8 + 2, (GlobalData.ROWS-1-yIter)*8, 6, 6, newTexture, colorArrayWallCorner);
+				DrawBlockPixelsOneByOne(xIter*blockSize + 2, (GlobalData.ROWS-1-yIter)*blockSize, wallWidth, wallWidth, newTexture, colorArrayWallCorner);
 				break;
 			case 3:
-				DrawBlockPixelsOneByOne(xIter*8, (GlobalData.ROWS-1-yIter)*8, 6, 6, newTexture, colorArrayWallCorner);
+				DrawBlockPixelsOneByOne(xIter*blockSize, (GlobalData.ROWS-1-yIter)*blockSize, wallWidth, wallWidth, newTexture, colorArrayWallCorner);
 				break;
 		}
 	}

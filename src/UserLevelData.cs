@@ -68,7 +68,7 @@ public class UserLevelData
   public void SetData(string _levelID, int _index)
   {
     // An empty ID or "0" sends no request, so the stats keep their defaults.
-    if (!(_levelID != string.Empty) || !(_levelID != "0"))
+    if (_levelID == string.Empty || _levelID == "0")
       return;
     // The index must be stored before the request, since UpdateData reports it back.
     this.index = _index;

@@ -209,7 +209,7 @@ public class UserLevelsMenu : Menu
 			if(int.TryParse(number,out num)){
 				// One extra slot past the highest number plus one for a new level, e.g. "7.txt"
 				// gives 9 slots. Empty or unparsable gives 1.
-				numLevels = int.Parse(number) + 2;
+				numLevels = num + 2;
 			}else{
 				numLevels = 1;
 			}
